@@ -148,7 +148,7 @@ namespace DalreVia.Plugins.Documents
 		IDocumentChapter Add(string content);
 		IDocumentChapter Add(string title, string content);
 	}
-	public interface IDocumentContent {
+	public interface IDocumentContent : IReadOnlyDocumentContent {
 		System.Collections.Generic.List<IDocumentChapter> Chapters { get; }
 		IDocumentChapter Add(string content);
 		IDocumentChapter Add(string title, string content);
