@@ -78,7 +78,7 @@ namespace SetupHelper {
             string permuteSource = Path.Combine(templateFolder, "permute_0.9-7.zip");
             string latticeSource = Path.Combine(templateFolder, "lattice_0.20-45.zip");
 
-            string command = "\"" + pathCmd + "\"";
+            string command = pathCmd;
 
             /// Removes required packages
             ExecuteCommand(command, " REMOVE Rserve");
