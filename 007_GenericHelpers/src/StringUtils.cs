@@ -53,7 +53,7 @@ namespace GenericHelpers
         /// given. A copy is passed so the caller's string stays untouched. Null input yields an
         /// empty string.
         /// </summary>
-        public static string ShortenPathname(string pathname, int labelWidth, Font labelFont)
+        public static string ShortenPathname(this string pathname, int labelWidth, Font labelFont)
         {
             if (pathname != null)
             {

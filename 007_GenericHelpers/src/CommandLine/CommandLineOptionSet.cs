@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using GenericHelpers.Properties;
-using NDesk.Options;
+using Mono.Options;
 
 namespace GenericHelpers.CommandLine
 {

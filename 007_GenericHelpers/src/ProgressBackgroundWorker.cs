@@ -1,0 +1,169 @@
+using System;
+using System.ComponentModel;
+using System.Reflection;
+using System.Threading;
+using DalreVia.Plugins.Logging;
+using DalreVia.Plugins.Progress;
+using GenericHelpers.Dialogs;
+using GenericHelpers.Progress;
+using GenericHelpers.Progress.Gui;
+using GenericHelpers.Properties;
+
+namespace GenericHelpers
+{
+    public delegate void ProgressBackgroundWorkerEventHandler(object sender, ProgressBackgroundWorkerEventArgs e);
+
+    public class ProgressBackgroundWorkerEventArgs : DoWorkEventArgs
+    {
+        public ProgressBackgroundWorkerEventArgs(object argument, IProcessController processController)
+            : base(argument)
+        {
+            ProcessController = processController;
+        }
+
+        public IProcessController ProcessController { get; }
+    }
+
+    /// <summary>
+    /// Runs a handler on a background thread while the progress form is shown modally on the
+    /// calling thread; returns when both have ended. Closing the form before the handler is done
+    /// sets CancellationPending and waits for the handler.
+    /// </summary>
+    public class ProgressBackgroundWorker
+    {
+        private readonly IProgressForm form;
+        private WorkerProcessController processController;
+        private volatile bool handlerFinished;
+
+        public ProgressBackgroundWorker(IProgressForm form)
+            : this(form, 0)
+        {
+        }
+
+        public ProgressBackgroundWorker(IProgressForm form, int value)
+        {
+            this.form = form;
+            processController = new WorkerProcessController(form.Indicator);
+        }
+
+        public bool CancellationPending
+        {
+            get { return processController.CancellationPending; }
+        }
+
+        public void RunWorkerSync(object argument, ProgressBackgroundWorkerEventHandler handler)
+        {
+            processController = new WorkerProcessController(form.Indicator);
+            handlerFinished = false;
+            Exception error = null;
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    handler(this, new ProgressBackgroundWorkerEventArgs(argument, processController));
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                }
+                finally
+                {
+                    handlerFinished = true;
+                    form.Stop();
+                }
+            });
+            thread.IsBackground = true;
+            thread.Start();
+
+            form.Start();
+            if (!handlerFinished)
+            {
+                // The form was closed by the user while the handler still runs.
+                processController.CancellationPending = true;
+            }
+            thread.Join();
+
+            if (error == null)
+            {
+                return;
+            }
+            if (IsCancel(error))
+            {
+                processController.Log.Write(Resources.ProgressBackgroundWorker_The_operation_was_canceled_by_the_user_);
+                return;
+            }
+            ExceptionDialog.Show(Resources.ProgressBackgroundWorker_The_operation_was_cancelled_due_to_an_error_, error, ExceptionDialogButtons.ButtonOk);
+        }
+
+        private static bool IsCancel(Exception e)
+        {
+            if (e is CancelException)
+            {
+                return true;
+            }
+            var aggregate = e as AggregateException;
+            if (aggregate != null)
+            {
+                foreach (var inner in aggregate.Flatten().InnerExceptions)
+                {
+                    if (!IsCancel(inner)) return false;
+                }
+                return aggregate.InnerExceptions.Count > 0;
+            }
+            if (e is TargetInvocationException && e.InnerException != null)
+            {
+                return IsCancel(e.InnerException);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The controller handed to the handler: progress goes to the form, the log to the console.
+        /// </summary>
+        private class WorkerProcessController : IProcessController
+        {
+            private readonly IProgressIndicator progressIndicator;
+            private volatile bool cancellationPending;
+
+            public WorkerProcessController(IProgressIndicator progressIndicator)
+            {
+                this.progressIndicator = progressIndicator;
+            }
+
+            public bool CancellationPending
+            {
+                get { return cancellationPending; }
+                set { cancellationPending = value; }
+            }
+
+            public ILogWriter Log => ConsoleLogWriter.Instance;
+
+            public IProgressIndicator Progress => progressIndicator;
+
+            public bool ThreadExceptionCaught => false;
+
+            public void CheckForPendingCancellation()
+            {
+                if (CancellationPending)
+                {
+                    throw new CancelException();
+                }
+            }
+
+            public void WayPointStart(string caption, bool enableProgress)
+            {
+                var startWay = string.Format(Resources.DummyProcessController_Start___X_, caption);
+                Log.Write(startWay);
+                Progress.Report(startWay);
+                if (!enableProgress) Progress.Disable();
+            }
+
+            public void WayPointFinish(string caption)
+            {
+                var finishWay = string.Format(Resources.DummyProcessController_Completed___X_, caption);
+                Log.Write(finishWay);
+                Progress.Report(100, finishWay);
+            }
+        }
+    }
+}
