@@ -268,7 +268,9 @@ namespace DalreVia.Documents
                             ReadFromXml(reader.ReadSubtree(), out tmpContent);
                             content = tmpContent;
                             parsing = reader.Read();
+                            break;
                         }
+                        parsing = reader.Read();
                         break;
                     case XmlNodeType.EndElement:
                         if (reader.Name.Equals("piadocument") || reader.Name.ToUpper().Equals("DALREVIADOCUMENT")) {

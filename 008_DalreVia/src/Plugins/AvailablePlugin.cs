@@ -115,7 +115,7 @@ namespace DalreVia.Plugins
             copyright = instance.Copyright;
         }
 
-        internal IPlugin CreateInstance(string parameters)
+        internal IPlugin CreateInstance(string parameters = null)
         {
             // The type is resolved again by name in the stored assembly.
             var pluginType = assembly.GetType(type.ToString());

@@ -75,7 +75,8 @@ namespace DalreVia.Plugins
                         continue;
                     }
                     if (!type.IsSubclassOf(typeof(TPlugin)) &&
-                        type.GetInterface(typeof(TPlugin).ToString(), true) == null) {
+                        type.GetInterface(typeof(TPlugin).ToString(), true) == null &&
+                        !(typeof(TPlugin) == typeof(DalreVia.Plugins.Viewers.IViewer) && typeof(DalreVia.Plugins.Viewers.IViewerParametrization).IsAssignableFrom(type))) {
                         continue;
                     }
                     var newPlugin = new TWrapper {

@@ -102,6 +102,11 @@ namespace DalreVia.Plugins
         #endregion
 
         #region Functions
+        public virtual PluginParameters Clone()
+        {
+            return new PluginParameters(InstanceId, Plugin, TypeId, Title, Description, Parameters);
+        }
+
         public IPlugin CreateInstance()
         {
             return Plugin.CreateInstance(Parameters);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DalreVia.Plugins.Documents;
-using DalreVia.Plugins.Documents.SentenceDocuments;
 using DalreVia.Projects.SQLite;
 using DalreVia.Plugins.Evaluators;
 using GenericHelpers.Collections;

@@ -18,10 +18,6 @@ namespace DalreVia.Projects.SQLite
     [Localizable(false)]
     internal class FilteredDocumentCacheTable : DatabaseTable
     {
-        /// <summary>
-        /// The document_id column is in the declared layout, but the single-document and bulk
-        /// Update methods never write it, so rows they store carry no document_id.
-        /// </summary>
         public FilteredDocumentCacheTable(SQLiteConnection connection, bool createTable, bool needsFix) : base(connection, "documents_cache", new[]
         {
             new DatabaseTableField("evaluation_guid", "VARCHAR"),
@@ -138,16 +134,18 @@ namespace DalreVia.Projects.SQLite
                 {
                     // INSERT OR REPLACE only overwrites when a unique constraint clashes; the
                     // unique index covers evaluation_guid, document_guid and document_id together.
-                    using (SQLiteCommand command = new SQLiteCommand("INSERT OR REPLACE INTO [" + TableName + "] ([evaluation_guid], [document_guid], [title], [meta], [content]) VALUES (" + "@evaluation_guid" + ", " + "@document_guid" + ", " + "@title" + ", " + "@meta" + ", " + "@content" + ")", cloned))
+                    using (SQLiteCommand command = new SQLiteCommand("INSERT OR REPLACE INTO [" + TableName + "] ([evaluation_guid], [document_guid], [document_id], [title], [meta], [content]) VALUES (" + "@evaluation_guid" + ", " + "@document_guid" + ", " + "@document_id" + ", " + "@title" + ", " + "@meta" + ", " + "@content" + ")", cloned))
                     {
                         command.Parameters.Add("@evaluation_guid", DbType.String);
                         command.Parameters.Add("@document_guid", DbType.String);
+                        command.Parameters.Add("@document_id", DbType.Int32);
                         command.Parameters.Add("@title", DbType.String);
                         command.Parameters.Add("@meta", DbType.String);
                         command.Parameters.Add("@content", DbType.String);
 
                         command.Parameters["@evaluation_guid"].Value = evaluation.InstanceId.ToString("N");
                         command.Parameters["@document_guid"].Value = document.DocumentId.ToString("N");
+                        command.Parameters["@document_id"].Value = document.DocumentIdInt;
                         command.Parameters["@title"].Value = document.Title;
                         command.Parameters["@meta"].Value = DocumentXmlWriter.WriteToXml(document.Meta);
                         command.Parameters["@content"].Value = DocumentXmlWriter.WriteToXml(document.Content);
@@ -210,10 +208,11 @@ namespace DalreVia.Projects.SQLite
                     SQLiteTransaction transaction = cloned.BeginTransaction();
                     try
                     {
-                        using (SQLiteCommand command = new SQLiteCommand("INSERT OR REPLACE INTO [" + TableName + "] ([evaluation_guid], [document_guid], [title], [meta], [content]) VALUES (" + "@evaluation_guid" + ", " + "@document_guid" + ", " + "@title" + ", " + "@meta" + ", " + "@content" + ")", cloned))
+                        using (SQLiteCommand command = new SQLiteCommand("INSERT OR REPLACE INTO [" + TableName + "] ([evaluation_guid], [document_guid], [document_id], [title], [meta], [content]) VALUES (" + "@evaluation_guid" + ", " + "@document_guid" + ", " + "@document_id" + ", " + "@title" + ", " + "@meta" + ", " + "@content" + ")", cloned))
                         {
                             command.Parameters.Add("@evaluation_guid", DbType.String);
                             command.Parameters.Add("@document_guid", DbType.String);
+                            command.Parameters.Add("@document_id", DbType.Int32);
                             command.Parameters.Add("@title", DbType.String);
                             command.Parameters.Add("@meta", DbType.String);
                             command.Parameters.Add("@content", DbType.String);
@@ -224,6 +223,7 @@ namespace DalreVia.Projects.SQLite
                                 // The stored document_guid comes from each document's own
                                 // DocumentId, not from the dictionary key.
                                 command.Parameters["@document_guid"].Value = cache[guid].DocumentId.ToString("N");
+                                command.Parameters["@document_id"].Value = cache[guid].DocumentIdInt;
                                 command.Parameters["@title"].Value = cache[guid].Title;
                                 command.Parameters["@meta"].Value = DocumentXmlWriter.WriteToXml(cache[guid].Meta);
                                 command.Parameters["@content"].Value = DocumentXmlWriter.WriteToXml(cache[guid].Content);
@@ -285,8 +285,6 @@ namespace DalreVia.Projects.SQLite
                     using (SQLiteCommand command = new SQLiteCommand("SELECT [document_guid], " + "[document_id], " + "[title] " + "FROM [" + TableName + "] WHERE " + "[evaluation_guid]=@evaluation_guid" + ";", cloned))
                     {
                         command.Parameters.Add("@evaluation_guid", DbType.String).Value = evaluation.InstanceId.ToString("N");
-                        // A null document_id becomes 0 through Convert.ToInt32, and a malformed
-                        // document_guid makes new Guid throw.
                         return ReadAll<OfflineDocument>(command, reader => new OfflineDocument(loader, new Guid(Convert.ToString(reader["document_guid"])), Convert.ToInt32(reader["document_id"]), Convert.ToString(reader["title"]))).ToArray();
                     }
                 }

@@ -29,11 +29,11 @@ namespace DalreVia.Projects.SQLite
         private static readonly char[] splitResultChars = ";".ToCharArray();
 
         public ResultTable(SQLiteConnection connection, bool createTableName, bool needsFix)
-            : base(connection, "results",
+            : base(connection, "results", new[] {
             new DatabaseTableField("evaluation_id", "INTEGER"),
             new DatabaseTableField("document1_id", "INTEGER"),
             new DatabaseTableField("document2_id", "INTEGER"),
-            new DatabaseTableField("score", "FLOAT"),
+            new DatabaseTableField("score", "FLOAT") },
             createTableName, needsFix)
         {
         }
@@ -109,7 +109,7 @@ namespace DalreVia.Projects.SQLite
                         command.Parameters.Add("@evaluation_id", DbType.Int32);
                         command.Parameters.Add("@document_id", DbType.Int32);
                         command.Parameters["@evaluation_id"].Value = evaluation.InstanceIdInt;
-                        command.Parameters["@document_id"].Value = document.DocumentId.ToString("N");
+                        command.Parameters["@document_id"].Value = document.DocumentIdInt;
                         return command.ExecuteNonQuery();
                     }
                 }
@@ -131,13 +131,13 @@ namespace DalreVia.Projects.SQLite
                 {
                     using (SQLiteCommand command = new SQLiteCommand("INSERT OR REPLACE INTO [" + TableName + "] ([evaluation_id], [document1_id], [document2_id], [score]) VALUES (@evaluation_id, @document1_id, @document2_id, @score);", connection))
                     {
-                        command.Parameters.Add("@evaluation_id", DbType.String);
+                        command.Parameters.Add("@evaluation_id", DbType.Int32);
                         command.Parameters.Add("@document1_id", DbType.Int32);
                         command.Parameters.Add("@document2_id", DbType.Int32);
                         command.Parameters.Add("@score", DbType.Double);
                         command.Parameters["@evaluation_id"].Value = evaluation.InstanceIdInt;
-                        command.Parameters["@document1_id"].Value = result.DocumentA.DocumentId.ToString("N");
-                        command.Parameters["@document2_id"].Value = result.DocumentB.DocumentId.ToString("N");
+                        command.Parameters["@document1_id"].Value = result.DocumentA.DocumentIdInt;
+                        command.Parameters["@document2_id"].Value = result.DocumentB.DocumentIdInt;
                         command.Parameters["@score"].Value = result.Score;
                         command.ExecuteNonQuery();
                     }
@@ -275,8 +275,8 @@ namespace DalreVia.Projects.SQLite
                         command.Parameters.Add("@document1_id", DbType.Int32);
                         command.Parameters.Add("@document2_id", DbType.Int32);
                         command.Parameters["@evaluation_id"].Value = evaluation.InstanceIdInt;
-                        command.Parameters["@document1_id"].Value = documentA.DocumentId.ToString("N");
-                        command.Parameters["@document2_id"].Value = documentB.DocumentId.ToString("N");
+                        command.Parameters["@document1_id"].Value = documentA.DocumentIdInt;
+                        command.Parameters["@document2_id"].Value = documentB.DocumentIdInt;
                         object score = command.ExecuteScalar();
                         // A missing row comes back as null and is returned as NaN, so callers can
                         // tell "no score" apart from a score of 0.
@@ -310,8 +310,8 @@ namespace DalreVia.Projects.SQLite
                         command.Parameters.Add("@document1_id", DbType.Int32);
                         command.Parameters.Add("@document2_id", DbType.Int32);
                         command.Parameters["@evaluation_id"].Value = evaluation.InstanceIdInt;
-                        command.Parameters["@document1_id"].Value = documentA.DocumentId.ToString("N");
-                        command.Parameters["@document2_id"].Value = documentB.DocumentId.ToString("N");
+                        command.Parameters["@document1_id"].Value = documentA.DocumentIdInt;
+                        command.Parameters["@document2_id"].Value = documentB.DocumentIdInt;
                         object score = command.ExecuteScalar();
                         return score == null || score is DBNull ? float.NaN : (float)Convert.ToDouble(score);
                     }

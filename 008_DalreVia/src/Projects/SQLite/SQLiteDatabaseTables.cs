@@ -6,12 +6,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using DalreVia.Plugins;
-using DalreVia.Projects.Update;
 using DalreVia.Plugins.Progress;
 using System.Data.SQLite;
-using DalreVia.Helpers;
-using DalreVia.Plugins.Meta;
-using DalreVia.Plugins.Results;
 using DalreVia.Properties;
 using Exception = System.Exception;
 
@@ -282,7 +278,7 @@ namespace DalreVia.Projects.SQLite
             command.Parameters["@guid"].Value = filter.InstanceId.ToString("N");
             command.Parameters["@instancetitle"].Value = filter.Summary;
             command.Parameters["@evaluation_guid"].Value = evaluation.InstanceId.ToString("N");
-            command.Parameters["@title"].Value = filter.Summary;
+            command.Parameters["@title"].Value = filter.Title;
             command.Parameters["@uid"].Value = filter.TypeId.ToString("N");
             command.Parameters["@description"].Value = filter.Description;
             command.Parameters["@parameters"].Value = filter.Parameters;

@@ -14,10 +14,10 @@ namespace DalreVia.Projects.SQLite
     class ViewerParametersTable : DatabaseTable
     {
         public ViewerParametersTable(SQLiteConnection connection, bool createTable)
-            : base(connection, "viewerparameters",
+            : base(connection, "viewerparameters", new[] {
             new DatabaseTableField("viewer_guid", "VARCHAR"),
             new DatabaseTableField("evaluation_guid", "VARCHAR"),
-            new DatabaseTableField("parameters", "VARCHAR"),
+            new DatabaseTableField("parameters", "VARCHAR") },
             createTable, false)
         {
         }
