@@ -973,10 +973,9 @@ namespace TermDocumentMatrixEvaluator
 
                     var cellString = new ExcelAddress(currentRow, column, currentRow, column).Address;
 
-                    // The tf entropy sheet is referenced by a fixed quoted name, so it must exist
-                    // under exactly that title when Excel recalculates. The cell address is shared
-                    // because both sheets use the TDM row and column layout.
-                    var formula = "TDM!" + cellString + "/SUM(TDM!" + columnNametoColumnName + ")*'Entropie einzeln (tf)'!" + cellString;
+                    // The tf entropy sheet is referenced by the name it was created with. The cell
+                    // address is shared because both sheets use the TDM row and column layout.
+                    var formula = "TDM!" + cellString + "/SUM(TDM!" + columnNametoColumnName + ")*'" + Resources.ExportAsExcel_Entropy_single__tf_ + "'!" + cellString;
 
                     worksheet.Cells[currentRow, column].Formula = formula;
                 }
@@ -1236,7 +1235,7 @@ namespace TermDocumentMatrixEvaluator
                 // 1), so the average skips the term column and the row mean columns.
                 var averageCell = GetExcelColumnName(documentReferenceDictionary.Count + 1);
 
-                formula = "AVERAGE('Gew. Entropie einzeln (tf)'!B" + currentRow.ToString() + ":" + averageCell + currentRow.ToString() + ")";
+                formula = "AVERAGE('" + Resources.ExportAsExcel_Weighted_entropy_single__tf_ + "'!B" + currentRow.ToString() + ":" + averageCell + currentRow.ToString() + ")";
                 worksheet.Cells[currentRow, column].Formula = formula;
 
                 // Information Gain (tf)

@@ -58,9 +58,7 @@ namespace TermDocumentMatrixEvaluator
             }
             else
             {
-                // Outside evaluation mode the file gets an .xlsx extension although its content is
-                // still semicolon-separated text.
-                path = Path.Combine(termDocumentMatrixEvaluatorConfiguration.DocumentLocation, string.Concat(validatedProjectTitle, ".xlsx"));
+                path = Path.Combine(termDocumentMatrixEvaluatorConfiguration.DocumentLocation, string.Concat(validatedProjectTitle, "_#Ngrams.csv"));
             }
 
             StringBuilder csvLine = new StringBuilder();
