@@ -6,6 +6,7 @@ using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using GenericHelpers;
+using DalreVia.Documents;
 using DalreVia.Plugins;
 using DalreVia.Plugins.Documents;
 using DalreVia.Plugins.Progress;

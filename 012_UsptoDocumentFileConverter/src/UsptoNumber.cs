@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
-using GenericHelpers.DotNet40;
 using UsptoDocumentFileConverter.Properties;
 
 namespace UsptoDocumentFileConverter
