@@ -131,7 +131,7 @@ namespace FlexNGrams {
         /// Public field that starts as null; readers must handle a null list as well as an empty
         /// one.
         /// </summary>
-        public List<TextFilter.TextFilterConfig> TextFilterConfigs;
+        public List<GenericHelpers.TextFilter.TextFilterConfig> TextFilterConfigs;
 
         public int WindowSize { get; set; }
 

@@ -119,6 +119,8 @@ namespace FlexNGrams
                 var countB = Count(DocumentGroups[1]);
                 var documentIdx = 0;
                 var thresholdResults = new List<float>();
+                // Create the N-gram cache that Compare reads.
+                InitNGramCache();
                 // Each group-0 document is paired with a random group-1 document to estimate the
                 // distribution of similarity values. This happens before Execute, and before any
                 // document-frequency filter is built.
@@ -158,8 +160,6 @@ namespace FlexNGrams
                 {
                     processController.Log.Write($"P({i:N0}) = {Statistics.Percentile(thresholdResults, i):F5}.");
                 }
-                // Create the N-gram cache.
-                InitNGramCache();
             }
              processController.Progress.Report(100);
         }
@@ -185,6 +185,8 @@ namespace FlexNGrams
                 {
                     lines.Add(flexNGramGlobalConfiguration.DumpNGramsAddDocumentTitleColumn ? Properties.Resources.FlexNGramsEvaluator_Flex_N_grams_are_written_with_document_titles_  : Properties.Resources.FlexNGramsEvaluator_Flex_N_grams_are_written_);
                 }
+                if (flexNGramConfiguration == null)
+                    return lines.ToArray();
                 lines.Add(Properties.Resources.FlexNGramsEvaluator_Minimum_word_length + @": " + flexNGramConfiguration.MinWordLength);
                 lines.Add(Properties.Resources.FlexNGramsEvaluator_Flex_N_gram_size + @": " + flexNGramConfiguration.NgrammSize);
                 lines.Add(Properties.Resources.FlexNGramsEvaluator_Window_size + @": " + flexNGramConfiguration.WindowSize);
@@ -496,7 +498,8 @@ namespace FlexNGrams
                             // A failure that reports a document without N-grams is still stored,
                             // as similarity 0, so the result matrix has an entry. Other failures
                             // leave the pair unset and are only logged.
-                            if (ex.Message.Contains(Properties.Resources.FlexNGramsEvaluator_does_not_contain_N_grams_))
+                            if (ex.Message == string.Format(Properties.Resources.FlexNGramsEvaluator_The_document__X__contains_no_N_grams_, documentA.Title)
+                                || ex.Message == string.Format(Properties.Resources.FlexNGramsEvaluator_The_document__X__contains_no_N_grams_, documentB.Title))
                             {
                                 lock (Results)
                                 {
