@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DalreVia.Plugins;
-using DalreVia.Plugins.Main;
 using DalreVia.Plugins.Exports;
 using DalreVia.Plugins.Evaluation;
 using DalreVia.Plugins.Documents;

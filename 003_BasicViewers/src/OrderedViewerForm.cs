@@ -1,0 +1,45 @@
+using BasicViewers.Properties;
+using System;
+using System.Drawing;
+using System.Linq;
+
+namespace BasicViewers
+{
+    /// <summary>
+    /// Draws the similarities of all B-list documents to the chosen A-list document in ascending
+    /// order: x is the rank of the document, y its similarity.
+    /// </summary>
+    public class OrderedViewerForm : GraphViewerForm
+    {
+        public OrderedViewerForm()
+            : base(Resources.OrderedViewer_Ordered_Similarity_Graph, Resources.OrderedViewerForm_Document_List___X_)
+        {
+        }
+
+        protected override string GraphTitle => Resources.OrderedViewerForm_Documents_in_ascending_order_by_similarity;
+        protected override string GraphSubtitle => Resources.Global_Similarity_values_in_relation_to_the_selected_document;
+        protected override string AxisTitleX => Resources.OrderedViewerForm_Patents;
+        protected override string AxisTitleY => Resources.OrderedViewerForm_Similarity;
+        protected override string SeriesName => Resources.OrderedViewerForm__Value__;
+
+        protected override void GetRanges(out double minX, out double maxX, out double minY, out double maxY)
+        {
+            minX = 1;
+            maxX = Math.Max(1, Values.Count);
+            minY = Math.Min(0, Values.DefaultIfEmpty(0).Min());
+            maxY = Math.Max(1, Math.Ceiling(Values.DefaultIfEmpty(0).Max() * 10) / 10);
+        }
+
+        protected override void DrawSeries(Graphics graphics, Func<double, double, PointF> map, RectangleF plotArea)
+        {
+            var points = Values.OrderBy(v => v).Select((v, i) => map(i + 1, v)).ToArray();
+            using (var pen = new Pen(Color.SteelBlue, 2f))
+            {
+                if (points.Length > 1)
+                    graphics.DrawLines(pen, points);
+                foreach (var point in points)
+                    graphics.FillEllipse(Brushes.SteelBlue, point.X - 3, point.Y - 3, 6, 6);
+            }
+        }
+    }
+}
