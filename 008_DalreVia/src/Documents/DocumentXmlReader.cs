@@ -270,7 +270,7 @@ namespace DalreVia.Documents
                             parsing = reader.Read();
                             break;
                         }
-                        parsing = reader.Read();
+                        reader.Skip();
                         break;
                     case XmlNodeType.EndElement:
                         if (reader.Name.Equals("piadocument") || reader.Name.ToUpper().Equals("DALREVIADOCUMENT")) {

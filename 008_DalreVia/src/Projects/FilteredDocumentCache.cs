@@ -25,7 +25,8 @@ namespace DalreVia.Projects
 		public FilteredDocumentCache(ProjectTables tables, Evaluation evaluation, FilteredDocumentCache template)
 			: this(tables, evaluation)
 		{
-			table.Update(evaluation, table.LoadAll(template.evaluation, template));
+			foreach (var document in table.LoadAll(template.evaluation, template))
+				table.Update(evaluation, document);
 		}
 
 		public IReadOnlyDocumentMeta ReadDocumentMeta(IReadOnlyDocument document)
