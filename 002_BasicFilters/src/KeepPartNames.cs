@@ -5,6 +5,7 @@ namespace BasicFilters {
     public enum KeepPartNames {
         All,		// Design 1, Design 2, Design 3
         Shortest,	// Design 1
-        Longest		// Design 3
+        Longest,		// Design 3
+        None = All
     }
 }

@@ -13,7 +13,7 @@ using BasicFilters.Properties;
 
 namespace BasicFilters {
 
-	public class SearchAndReplaceFilter : FilterBase, IDocumentFilter {
+	public class SearchAndReplaceFilter : FilterBase, IDocumentFilter, DalreVia.Plugins.IInstanceParametrization {
 
 		readonly Guid typeId = new Guid("{15F73B48-DFD2-4AD2-94B0-EBE36B277B4B}");
 

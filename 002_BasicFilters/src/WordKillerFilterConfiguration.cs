@@ -1,5 +1,3 @@
-using GenericHelpers.Xml;
-
 namespace BasicFilters
 {
     /// <summary>

@@ -496,7 +496,7 @@ namespace DocumentWriterFilter
                     // Load runs before the form is first shown, so this repairs the paths handed
                     // in through Config. FixPath may replace the path through ref, and the label
                     // changes only when it reports success.
-                    if (new UserPathFixer.UserPathFixer().FixPath(ref fixPath, false))
+                    if (new GenericHelpers.UserPathFixer.UserPathFixer().FixPath(ref fixPath, false))
                     {
                         labelDocumentOutputFolder.Tag = fixPath;
                         labelDocumentOutputFolder.Text = fixPath.ShortenPathname(labelDocumentOutputFolder.Width, labelDocumentOutputFolder.Font);
@@ -514,7 +514,7 @@ namespace DocumentWriterFilter
                 if (!Directory.Exists(string.Join(Path.DirectorySeparatorChar.ToString(), strings)))
                 {
                     var fixFile = (string)labelSingleOutputFile.Tag;
-                    if (new UserPathFixer.UserPathFixer().FixPath(ref fixFile, true))
+                    if (new GenericHelpers.UserPathFixer.UserPathFixer().FixPath(ref fixFile, true))
                     {
                         labelSingleOutputFile.Tag = (fixFile);
                         labelSingleOutputFile.Text = fixFile.ShortenPathname(labelSingleOutputFile.Width, labelSingleOutputFile.Font);
