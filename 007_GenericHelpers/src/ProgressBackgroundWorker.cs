@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using DalreVia.Plugins.Logging;
 using DalreVia.Plugins.Progress;
 using GenericHelpers.Dialogs;
@@ -34,6 +35,7 @@ namespace GenericHelpers
         private readonly IProgressForm form;
         private WorkerProcessController processController;
         private volatile bool handlerFinished;
+        private volatile bool dialogReturned;
 
         public ProgressBackgroundWorker(IProgressForm form)
             : this(form, 0)
@@ -55,6 +57,7 @@ namespace GenericHelpers
         {
             processController = new WorkerProcessController(form.Indicator);
             handlerFinished = false;
+            dialogReturned = false;
             Exception error = null;
             var thread = new Thread(() =>
             {
@@ -69,19 +72,34 @@ namespace GenericHelpers
                 finally
                 {
                     handlerFinished = true;
-                    form.Stop();
+                    if (!dialogReturned)
+                    {
+                        try
+                        {
+                            form.Stop();
+                        }
+                        catch (InvalidOperationException)
+                        {
+                            // the user closed the form meanwhile: its window is gone
+                        }
+                    }
                 }
             });
             thread.IsBackground = true;
             thread.Start();
 
             form.Start();
+            dialogReturned = true;
             if (!handlerFinished)
             {
                 // The form was closed by the user while the handler still runs.
                 processController.CancellationPending = true;
             }
-            thread.Join();
+            // Messages are still pumped, so a close the handler sends to the form cannot block it.
+            while (!thread.Join(50))
+            {
+                Application.DoEvents();
+            }
 
             if (error == null)
             {

@@ -61,6 +61,14 @@ namespace GenericHelpers.Dialogs
             this.tableLayoutPanel2.SuspendLayout();
             base.SuspendLayout();
             manager.ApplyResources(this.tableLayoutPanel1, "tableLayoutPanel1");
+            // Mono cannot apply the LayoutSettings resource, so the styles are set here.
+            this.tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 56F));
+            this.tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
+            this.tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.AutoSize));
+            this.tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.AutoSize));
+            this.tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
+            this.tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Absolute, 1F));
+            this.tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Absolute, 44F));
             this.tableLayoutPanel1.Controls.Add(this.pictureBox1, 0, 0);
             this.tableLayoutPanel1.Controls.Add(this.label1, 1, 0);
             this.tableLayoutPanel1.Controls.Add(this.infoLabel, 1, 1);
@@ -102,6 +110,10 @@ namespace GenericHelpers.Dialogs
             this.panel1.Controls.Add(this.tableLayoutPanel2);
             this.panel1.Name = "panel1";
             manager.ApplyResources(this.tableLayoutPanel2, "tableLayoutPanel2");
+            this.tableLayoutPanel2.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
+            for (int i = 1; i < 6; i++) this.tableLayoutPanel2.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
+            this.tableLayoutPanel2.RowStyles.Add(new RowStyle(SizeType.Absolute, 6F));
+            this.tableLayoutPanel2.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
             this.tableLayoutPanel2.BackColor = SystemColors.Control;
             this.tableLayoutPanel2.Controls.Add(this.ignoreNextCheckBox, 0, 1);
             this.tableLayoutPanel2.Controls.Add(this.buttonAbort, 4, 1);
