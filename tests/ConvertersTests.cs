@@ -3,7 +3,9 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using DalreVia;
 using DalreVia.Documents;
+using DalreVia.Gui;
 using DalreVia.Plugins;
 using GenericHelpers.Progress;
 using UsptoDocumentFileConverter;
@@ -156,6 +158,32 @@ namespace Tests
             Assert.IsType(exception, error);
             if (name != PageName)
                 Assert.Equal("The document number does not match the file name", error.Message);
+        }
+
+        /// <summary>
+        /// Files dropped on a group go through the main window's add-documents handler: each is
+        /// converted by the converter its name fits, takes a project document number and joins
+        /// the group; the same files in the other group are the same project documents.
+        /// </summary>
+        [Fact]
+        public void MainWindowAddsTextFileAndUsptoPageToGroups()
+        {
+            Converter(UsptoFileTypeId);
+            var files = new[] { Data("note.txt"), Data(PageName) };
+            using (var form = new MainForm())
+            {
+                Assert.True(form.OpenProject(Path.Combine(folder, "project.pat"), true));
+                var project = form.Project;
+
+                form.ProjectControl_DocumentAdd(null, new ProjectControl.DocumentAddEventArgs(project.DocumentGroups[0], files));
+                form.ProjectControl_DocumentAdd(null, new ProjectControl.DocumentAddEventArgs(project.DocumentGroups[1], files));
+
+                Assert.Equal(new[] { "Textdokument note", "USPTO-Dokument #7,654,321" }, project.DocumentGroups[0].Select(d => d.Title));
+                Assert.Equal(project.DocumentGroups[0].Select(d => d.DocumentId), project.DocumentGroups[1].Select(d => d.DocumentId));
+                Assert.Equal(2, project.Documents.Count);
+                Assert.Equal(2, project.Documents.Select(d => d.DocumentIdInt).Distinct().Count());
+                form.CloseProject();
+            }
         }
     }
 }
