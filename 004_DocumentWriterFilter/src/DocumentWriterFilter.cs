@@ -265,13 +265,13 @@ namespace DocumentWriterFilter
                 fields.Add(string.Join(" ", claims ?? new string[0]));
                 if (config.CsvAddDescription)
                 {
-                    fields.Add(document.Content?.ToString());
+                    fields.Add(document.Content?.ToString().Trim());
                 }
             }
             else
             {
                 fields.Add(document.Title);
-                fields.Add(document.Content?.ToString());
+                fields.Add(document.Content?.ToString().Trim());
             }
 
             var line = string.Join(";", fields.Select(f => "\"" + (f ?? string.Empty).Replace("\"", "\"\"") + "\""));
