@@ -145,12 +145,12 @@ namespace BasicExports
 		/// <param name="info">The reference to information for a parameterized plugin found in project context.</param>
 		private static void AddPluginInformation(List<string> lines, IParametrizedPluginInformation info)
 		{
-			lines.Add(" Version: " + info.Version);
+			lines.Add(" Version: " + (info.IsAvailable ? info.Version : null));
 			lines.Add(" TypeId: " + info.TypeId);
 			lines.Add(Properties.Resources.ProjectInfoExport_Description__ + info.Description);
 
-			// Unavailable plugins are still listed with their version and settings, plus this
-			// note.
+			// Unavailable plugins are still listed with their type id and settings, plus this
+			// note; their version is unknown.
 			if (!info.IsAvailable)
 			{
 				lines.Add(Properties.Resources.ProjectInfoExport__The_plugin_is__not__available_on_this_system_);

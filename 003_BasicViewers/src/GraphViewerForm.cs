@@ -16,16 +16,16 @@ namespace BasicViewers
     /// </summary>
     public abstract class GraphViewerForm : Form
     {
-        private readonly ComboBox comboBoxEvaluation = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList };
-        private readonly Label labelDocumentList = new Label { Dock = DockStyle.Top, Height = 24, TextAlign = ContentAlignment.BottomLeft };
-        private readonly ListBox listBoxDocuments = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
-        private readonly Panel panelGraph = new Panel { Dock = DockStyle.Fill, BackColor = Color.White };
+        private readonly ComboBox comboBoxEvaluation = new ComboBox { Name = "comboBoxEvaluation", Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList };
+        private readonly Label labelDocumentList = new Label { Name = "labelDocumentList", Dock = DockStyle.Top, Height = 24, TextAlign = ContentAlignment.BottomLeft };
+        private readonly ListBox listBoxDocuments = new ListBox { Name = "listBoxDocuments", Dock = DockStyle.Fill, IntegralHeight = false };
+        private readonly Panel panelGraph = new Panel { Name = "panelGraph", Dock = DockStyle.Fill, BackColor = Color.White };
         private readonly List<IEvaluation> evaluations = new List<IEvaluation>();
         private readonly List<IReadOnlyDocument> documents = new List<IReadOnlyDocument>();
 
         /// <summary>
-        /// Similarities of the B-list documents to the chosen A-list document; missing pairs (NaN)
-        /// are left out.
+        /// Similarities of the B-list documents to the chosen A-list document in ascending order;
+        /// missing pairs (NaN) are left out.
         /// </summary>
         internal List<float> Values { get; } = new List<float>();
 
@@ -89,6 +89,7 @@ namespace BasicViewers
                     if (!float.IsNaN(value))
                         Values.Add(value);
                 }
+                Values.Sort();
             }
             panelGraph.Invalidate();
         }

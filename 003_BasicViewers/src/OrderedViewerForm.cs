@@ -32,7 +32,7 @@ namespace BasicViewers
 
         protected override void DrawSeries(Graphics graphics, Func<double, double, PointF> map, RectangleF plotArea)
         {
-            var points = Values.OrderBy(v => v).Select((v, i) => map(i + 1, v)).ToArray();
+            var points = Values.Select((v, i) => map(i + 1, v)).ToArray();
             using (var pen = new Pen(Color.SteelBlue, 2f))
             {
                 if (points.Length > 1)
