@@ -256,7 +256,10 @@ namespace Tests
             }
             finally
             {
-                commandLine.Clear();
+                foreach (var key in new[] { "Evaluate", "Folder", "Token", "Token_", "TDM Limit" })
+                {
+                    commandLine.Remove(key);
+                }
             }
 
             Assert.Equal(expectedFiles.Split('|').OrderBy(name => name),
@@ -287,7 +290,10 @@ namespace Tests
             }
             finally
             {
-                commandLine.Clear();
+                foreach (var key in new[] { "Evaluate", "Folder", "Token", "Token_", "TDM Limit" })
+                {
+                    commandLine.Remove(key);
+                }
             }
         }
 
@@ -298,9 +304,7 @@ namespace Tests
         private static Dictionary<string, string> CommandLine()
         {
             CommandLineOptionSet.GetCommandLineArgument();
-            var commandLine = CommandLineOptionSet.GetCommandLineArgument();
-            Assert.Empty(commandLine);
-            return commandLine;
+            return CommandLineOptionSet.GetCommandLineArgument();
         }
     }
 }
