@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using DalreVia.Plugins.Logging;
 using DalreVia.Plugins.Progress;
 using GenericHelpers.Dialogs;
 using GenericHelpers.Progress;
@@ -33,7 +32,7 @@ namespace GenericHelpers
     public class ProgressBackgroundWorker
     {
         private readonly IProgressForm form;
-        private WorkerProcessController processController;
+        private DummyProcessController processController;
         private volatile bool handlerFinished;
         private volatile bool dialogReturned;
 
@@ -45,7 +44,7 @@ namespace GenericHelpers
         public ProgressBackgroundWorker(IProgressForm form, int value)
         {
             this.form = form;
-            processController = new WorkerProcessController(form.Indicator);
+            processController = new DummyProcessController();
         }
 
         public bool CancellationPending
@@ -55,7 +54,9 @@ namespace GenericHelpers
 
         public void RunWorkerSync(object argument, ProgressBackgroundWorkerEventHandler handler)
         {
-            processController = new WorkerProcessController(form.Indicator);
+            // The handler reports to the form; log and cancellation come from a console controller.
+            processController = new DummyProcessController();
+            var handlerController = new ProxyProcessController(processController, null, form.Indicator);
             handlerFinished = false;
             dialogReturned = false;
             Exception error = null;
@@ -63,7 +64,7 @@ namespace GenericHelpers
             {
                 try
                 {
-                    handler(this, new ProgressBackgroundWorkerEventArgs(argument, processController));
+                    handler(this, new ProgressBackgroundWorkerEventArgs(argument, handlerController));
                 }
                 catch (Exception ex)
                 {
@@ -133,55 +134,6 @@ namespace GenericHelpers
                 return IsCancel(e.InnerException);
             }
             return false;
-        }
-
-        /// <summary>
-        /// The controller handed to the handler: progress goes to the form, the log to the console.
-        /// </summary>
-        private class WorkerProcessController : IProcessController
-        {
-            private readonly IProgressIndicator progressIndicator;
-            private volatile bool cancellationPending;
-
-            public WorkerProcessController(IProgressIndicator progressIndicator)
-            {
-                this.progressIndicator = progressIndicator;
-            }
-
-            public bool CancellationPending
-            {
-                get { return cancellationPending; }
-                set { cancellationPending = value; }
-            }
-
-            public ILogWriter Log => ConsoleLogWriter.Instance;
-
-            public IProgressIndicator Progress => progressIndicator;
-
-            public bool ThreadExceptionCaught => false;
-
-            public void CheckForPendingCancellation()
-            {
-                if (CancellationPending)
-                {
-                    throw new CancelException();
-                }
-            }
-
-            public void WayPointStart(string caption, bool enableProgress)
-            {
-                var startWay = string.Format(Resources.DummyProcessController_Start___X_, caption);
-                Log.Write(startWay);
-                Progress.Report(startWay);
-                if (!enableProgress) Progress.Disable();
-            }
-
-            public void WayPointFinish(string caption)
-            {
-                var finishWay = string.Format(Resources.DummyProcessController_Completed___X_, caption);
-                Log.Write(finishWay);
-                Progress.Report(100, finishWay);
-            }
         }
     }
 }

@@ -56,6 +56,14 @@ namespace GenericHelpers.ListEditor
             ResumeLayout(true);
         }
 
+        /// <summary>
+        /// Decides whether OK takes the edited entries; a refused list keeps the dialog open.
+        /// </summary>
+        protected virtual bool AcceptItems(List<string> items)
+        {
+            return true;
+        }
+
         private void ButtonOkClick(object sender, EventArgs e)
         {
             var items = new List<string>();
@@ -65,6 +73,11 @@ namespace GenericHelpers.ListEditor
                 {
                     items.Add(line);
                 }
+            }
+            if (!AcceptItems(items))
+            {
+                DialogResult = DialogResult.None;
+                return;
             }
             filterListItems = items;
         }

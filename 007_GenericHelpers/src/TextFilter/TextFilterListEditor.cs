@@ -10,7 +10,7 @@ namespace GenericHelpers.TextFilter
     /// Edits a filter list, one entry per line, with its type and options. OK is refused while
     /// the list does not fit its type; Cancel leaves list, type and options as they were.
     /// </summary>
-    public class TextFilterListEditor : Form
+    public class TextFilterListEditor : ListEditor.ListEditor
     {
         public enum ListType { na, Text, Regex, Synonym }
 
@@ -23,9 +23,6 @@ namespace GenericHelpers.TextFilter
             HyphenIsNoWordBoundary = 4
         }
 
-        private readonly List<string> originalList;
-        private readonly TextFilterConfig config;
-        private List<string> filterListItems;
         private ListType listOfType;
         private FilterListOptions myFilterListOptions;
 
@@ -35,17 +32,13 @@ namespace GenericHelpers.TextFilter
         private CheckBox checkBoxCaseSensitive;
         private CheckBox checkBoxWordBoundaries;
         private CheckBox checkBoxHyphenIsNoWordBoundary;
-        private TextBox textBoxList;
-        private Button buttonOk;
-        private Button buttonCancel;
 
         public TextFilterListEditor(List<string> filterList, TextFilterConfig config)
+            : base(filterList, null)
         {
-            originalList = filterList ?? new List<string>();
-            this.config = config ?? new TextFilterConfig();
-            filterListItems = new List<string>(originalList);
-            listOfType = this.config.ListType;
-            myFilterListOptions = this.config.FilterListOptions;
+            config = config ?? new TextFilterConfig();
+            listOfType = config.ListType;
+            myFilterListOptions = config.FilterListOptions;
 
             InitializeComponent();
 
@@ -55,13 +48,7 @@ namespace GenericHelpers.TextFilter
             checkBoxCaseSensitive.Checked = myFilterListOptions.HasFlag(FilterListOptions.CaseSensitive);
             checkBoxWordBoundaries.Checked = myFilterListOptions.HasFlag(FilterListOptions.WordBoundaries);
             checkBoxHyphenIsNoWordBoundary.Checked = myFilterListOptions.HasFlag(FilterListOptions.HyphenIsNoWordBoundary);
-            textBoxList.Lines = originalList.ToArray();
             UpdateCaption();
-        }
-
-        public List<string> FilterListItems
-        {
-            get { return filterListItems; }
         }
 
         public ListType ListOfType
@@ -82,41 +69,22 @@ namespace GenericHelpers.TextFilter
             checkBoxCaseSensitive = new CheckBox { Text = "Case sensitive", AutoSize = true };
             checkBoxWordBoundaries = new CheckBox { Text = "Word boundaries", AutoSize = true };
             checkBoxHyphenIsNoWordBoundary = new CheckBox { Text = "Hyphen is no word boundary", AutoSize = true };
-            textBoxList = new TextBox
-            {
-                Multiline = true,
-                ScrollBars = ScrollBars.Both,
-                WordWrap = false,
-                AcceptsReturn = true,
-                Dock = DockStyle.Fill
-            };
-            buttonOk = new Button { Text = "OK", DialogResult = DialogResult.OK };
-            buttonCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
 
             var typePanel = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true, Padding = new Padding(6, 6, 6, 0) };
             typePanel.Controls.AddRange(new Control[] { radioButtonText, radioButtonRegex, radioButtonSynonym });
             var optionPanel = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true, Padding = new Padding(6, 0, 6, 6) };
             optionPanel.Controls.AddRange(new Control[] { checkBoxCaseSensitive, checkBoxWordBoundaries, checkBoxHyphenIsNoWordBoundary });
-            var buttonPanel = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true, FlowDirection = FlowDirection.RightToLeft, Padding = new Padding(6) };
-            buttonPanel.Controls.AddRange(new Control[] { buttonCancel, buttonOk });
 
             radioButtonText.CheckedChanged += TypeChanged;
             radioButtonRegex.CheckedChanged += TypeChanged;
             radioButtonSynonym.CheckedChanged += TypeChanged;
-            buttonOk.Click += ButtonOkClick;
 
             SuspendLayout();
-            Controls.Add(textBoxList);
+            // docked after the base's list and buttons, so the panels sit on top
             Controls.Add(optionPanel);
             Controls.Add(typePanel);
-            Controls.Add(buttonPanel);
-            AcceptButton = null;
-            CancelButton = buttonCancel;
             ClientSize = new System.Drawing.Size(560, 420);
             MinimumSize = new System.Drawing.Size(420, 300);
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
             ResumeLayout(true);
         }
 
@@ -143,18 +111,13 @@ namespace GenericHelpers.TextFilter
                 : string.Format(Resources.TextFilterListEditor_Edit_Filter_List___Type__, SelectedType);
         }
 
-        private void ButtonOkClick(object sender, EventArgs e)
+        /// <summary>
+        /// Refuses a list without type or entries, a Regex entry that does not compile and a
+        /// Synonym line without separator; otherwise takes type and options with the list.
+        /// </summary>
+        protected override bool AcceptItems(List<string> items)
         {
             var type = SelectedType;
-            var items = new List<string>();
-            foreach (var line in textBoxList.Lines)
-            {
-                if (line.Trim().Length > 0)
-                {
-                    items.Add(line);
-                }
-            }
-
             string error = null;
             if (type == ListType.na)
             {
@@ -189,16 +152,15 @@ namespace GenericHelpers.TextFilter
             if (error != null)
             {
                 MessageBox.Show(this, error, Resources.TextFilterListEditor_Note_on_the_Filter_List, MessageBoxButtons.OK, MessageBoxIcon.Information);
-                DialogResult = DialogResult.None;
-                return;
+                return false;
             }
 
-            filterListItems = items;
             listOfType = type;
             myFilterListOptions = FilterListOptions.None;
             if (checkBoxCaseSensitive.Checked) myFilterListOptions |= FilterListOptions.CaseSensitive;
             if (checkBoxWordBoundaries.Checked) myFilterListOptions |= FilterListOptions.WordBoundaries;
             if (checkBoxHyphenIsNoWordBoundary.Checked) myFilterListOptions |= FilterListOptions.HyphenIsNoWordBoundary;
+            return true;
         }
     }
 }
