@@ -26,8 +26,6 @@ namespace Tests
     [Collection("Converters")]
     public class ConvertersTests : IDisposable
     {
-        private static readonly Guid TextFileTypeId = new Guid("A78FAB0F-DBB6-4775-AB0D-14CD2D813C5C");
-        private static readonly Guid TextFolderTypeId = new Guid("3256DDA0-9167-4982-854E-592FA7E87837");
         private static readonly Guid UsptoFileTypeId = new Guid("F89634A4-87FC-4d20-B30F-A831CED34C0D");
         private const string PageName = "7,654,321.html";
 
@@ -89,33 +87,28 @@ namespace Tests
             return path;
         }
 
-        [Fact]
-        public void TextFileBecomesOneDocumentWhoseIdFollowsNameAndText()
+        /// <summary>
+        /// The file converter takes the id from the file name and the text, the folder converter
+        /// from the path: a copy in another folder, then a changed text, keep or change the id.
+        /// </summary>
+        [Theory]
+        [InlineData("A78FAB0F-DBB6-4775-AB0D-14CD2D813C5C", true)]
+        [InlineData("3256DDA0-9167-4982-854E-592FA7E87837", false)]
+        public void TextFileBecomesOneDocument(string converter, bool idFollowsNameAndText)
         {
-            var document = Convert(TextFileTypeId, Data("note.txt"));
+            var typeId = new Guid(converter);
+            var document = Convert(typeId, Data("note.txt"));
 
             Assert.Equal("Textdokument note", document.Title);
             Assert.StartsWith("1000", document.DocumentId.ToString());
             Assert.Equal("First line  escaped next page\n", document.Content.Chapters.Single().Content);
 
-            // the same name and text in another folder keep the id, another text changes it
-            File.Copy(Data("note.txt"), Path.Combine(folder, "note.txt"));
-            Assert.Equal(document.DocumentId, Convert(TextFileTypeId, Path.Combine(folder, "note.txt")).DocumentId);
-            File.AppendAllText(Path.Combine(folder, "note.txt"), "more");
-            Assert.NotEqual(document.DocumentId, Convert(TextFileTypeId, Path.Combine(folder, "note.txt")).DocumentId);
-        }
-
-        [Fact]
-        public void FolderConverterIdFollowsThePath()
-        {
-            var document = Convert(TextFolderTypeId, Data("note.txt"));
-
-            Assert.Equal("Textdokument note", document.Title);
-            Assert.StartsWith("1000", document.DocumentId.ToString());
-            Assert.Equal("First line  escaped next page\n", document.Content.Chapters.Single().Content);
-
-            File.Copy(Data("note.txt"), Path.Combine(folder, "note.txt"));
-            Assert.NotEqual(document.DocumentId, Convert(TextFolderTypeId, Path.Combine(folder, "note.txt")).DocumentId);
+            var copy = Path.Combine(folder, "note.txt");
+            File.Copy(Data("note.txt"), copy);
+            var copyId = Convert(typeId, copy).DocumentId;
+            Assert.Equal(idFollowsNameAndText, document.DocumentId == copyId);
+            File.AppendAllText(copy, "more");
+            Assert.Equal(idFollowsNameAndText, copyId != Convert(typeId, copy).DocumentId);
         }
 
         [Fact]
