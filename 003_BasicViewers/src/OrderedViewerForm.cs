@@ -24,8 +24,9 @@ namespace BasicViewers
 
         protected override void GetRanges(out double minX, out double maxX, out double minY, out double maxY)
         {
-            minX = 1;
-            maxX = Math.Max(1, Values.Count);
+            // Ranks start at 1; a multiple of five keeps the five grid steps on whole ranks.
+            minX = 0;
+            maxX = Math.Max(5, Math.Ceiling(Values.Count / 5.0) * 5);
             minY = Math.Min(0, Values.DefaultIfEmpty(0).Min());
             maxY = Math.Max(1, Math.Ceiling(Values.DefaultIfEmpty(0).Max() * 10) / 10);
         }
