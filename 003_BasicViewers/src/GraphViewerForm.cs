@@ -29,8 +29,15 @@ namespace BasicViewers
         /// </summary>
         internal List<float> Values { get; } = new List<float>();
 
-        protected GraphViewerForm(string title, string documentListLabel)
+        private readonly string[] texts;
+
+        /// <summary>
+        /// texts: title and subtitle above the graph, the titles of the x and y axes, and the
+        /// series name of the legend.
+        /// </summary>
+        protected GraphViewerForm(string title, string documentListLabel, params string[] texts)
         {
+            this.texts = texts;
             Text = title;
             Size = new Size(900, 560);
             labelDocumentList.Text = documentListLabel;
@@ -95,15 +102,6 @@ namespace BasicViewers
         }
 
         /// <summary>
-        /// Title and subtitle above the graph, axis titles, and the series name of the legend.
-        /// </summary>
-        protected abstract string GraphTitle { get; }
-        protected abstract string GraphSubtitle { get; }
-        protected abstract string AxisTitleX { get; }
-        protected abstract string AxisTitleY { get; }
-        protected abstract string SeriesName { get; }
-
-        /// <summary>
         /// Gives the range of both axes for the current values.
         /// </summary>
         protected abstract void GetRanges(out double minX, out double maxX, out double minY, out double maxY);
@@ -111,7 +109,7 @@ namespace BasicViewers
         /// <summary>
         /// Draws the values; map turns a value pair into a point of the plot area.
         /// </summary>
-        protected abstract void DrawSeries(Graphics graphics, Func<double, double, PointF> map, RectangleF plotArea);
+        protected abstract void DrawSeries(Graphics graphics, Func<double, double, PointF> map);
 
         private void PanelGraphPaint(object sender, PaintEventArgs e)
         {
@@ -121,8 +119,8 @@ namespace BasicViewers
             {
                 var size = panelGraph.ClientSize;
                 var centered = new StringFormat { Alignment = StringAlignment.Center };
-                g.DrawString(GraphTitle, titleFont, Brushes.Black, new RectangleF(0, 6, size.Width, 22), centered);
-                g.DrawString(GraphSubtitle, Font, Brushes.DimGray, new RectangleF(0, 28, size.Width, 18), centered);
+                g.DrawString(texts[0], titleFont, Brushes.Black, new RectangleF(0, 6, size.Width, 22), centered);
+                g.DrawString(texts[1], Font, Brushes.DimGray, new RectangleF(0, 28, size.Width, 18), centered);
 
                 var plot = new RectangleF(70, 60, Math.Max(10, size.Width - 100), Math.Max(10, size.Height - 120));
                 GetRanges(out var minX, out var maxX, out var minY, out var maxY);
@@ -151,17 +149,17 @@ namespace BasicViewers
                 }
                 g.DrawRectangle(Pens.Black, plot.X, plot.Y, plot.Width, plot.Height);
 
-                DrawSeries(g, Map, plot);
+                DrawSeries(g, Map);
 
-                g.DrawString(AxisTitleX, Font, Brushes.Black, new RectangleF(plot.Left, plot.Bottom + 22, plot.Width, 18), centered);
+                g.DrawString(texts[2], Font, Brushes.Black, new RectangleF(plot.Left, plot.Bottom + 22, plot.Width, 18), centered);
                 var state = g.Save();
                 g.TranslateTransform(8, plot.Top + plot.Height / 2);
                 g.RotateTransform(-90);
-                g.DrawString(AxisTitleY, Font, Brushes.Black, 0, 0, centered);
+                g.DrawString(texts[3], Font, Brushes.Black, 0, 0, centered);
                 g.Restore(state);
 
                 // Legend: the series name and the number of values drawn.
-                var legend = SeriesName + " (" + Values.Count.ToString(CultureInfo.CurrentCulture) + ")";
+                var legend = texts[4] + " (" + Values.Count.ToString(CultureInfo.CurrentCulture) + ")";
                 var legendSize = g.MeasureString(legend, Font);
                 var legendX = plot.Right - legendSize.Width - 8;
                 g.FillRectangle(Brushes.SteelBlue, legendX - 16, plot.Top + 8, 10, 10);

@@ -12,15 +12,11 @@ namespace BasicViewers
     public class OrderedViewerForm : GraphViewerForm
     {
         public OrderedViewerForm()
-            : base(Resources.OrderedViewer_Ordered_Similarity_Graph, Resources.OrderedViewerForm_Document_List___X_)
+            : base(Resources.OrderedViewer_Ordered_Similarity_Graph, Resources.OrderedViewerForm_Document_List___X_,
+                Resources.OrderedViewerForm_Documents_in_ascending_order_by_similarity, Resources.Global_Similarity_values_in_relation_to_the_selected_document,
+                Resources.OrderedViewerForm_Patents, Resources.OrderedViewerForm_Similarity, Resources.OrderedViewerForm__Value__)
         {
         }
-
-        protected override string GraphTitle => Resources.OrderedViewerForm_Documents_in_ascending_order_by_similarity;
-        protected override string GraphSubtitle => Resources.Global_Similarity_values_in_relation_to_the_selected_document;
-        protected override string AxisTitleX => Resources.OrderedViewerForm_Patents;
-        protected override string AxisTitleY => Resources.OrderedViewerForm_Similarity;
-        protected override string SeriesName => Resources.OrderedViewerForm__Value__;
 
         protected override void GetRanges(out double minX, out double maxX, out double minY, out double maxY)
         {
@@ -31,7 +27,7 @@ namespace BasicViewers
             maxY = Math.Max(1, Math.Ceiling(Values.DefaultIfEmpty(0).Max() * 10) / 10);
         }
 
-        protected override void DrawSeries(Graphics graphics, Func<double, double, PointF> map, RectangleF plotArea)
+        protected override void DrawSeries(Graphics graphics, Func<double, double, PointF> map)
         {
             var points = Values.Select((v, i) => map(i + 1, v)).ToArray();
             using (var pen = new Pen(Color.SteelBlue, 2f))

@@ -14,15 +14,11 @@ namespace BasicViewers
         private const int Classes = 10;
 
         public PairSimViewerForm()
-            : base(Resources.PairSimViewer_Pairwise_Similarity_Graph, Resources.PairSimViewerForm_Document_List___X_)
+            : base(Resources.PairSimViewer_Pairwise_Similarity_Graph, Resources.PairSimViewerForm_Document_List___X_,
+                Resources.PairSimViewerForm_Similarity_values_referring_to_the_selected_document, Resources.PairSimViewer_Pairwise_Similarity_Graph,
+                Resources.PairSimViewerForm_Similarity_Values, Resources.PairSimViewerForm_Frequencies, Resources.PairSimViewerForm_Patents)
         {
         }
-
-        protected override string GraphTitle => Resources.PairSimViewerForm_Similarity_values_referring_to_the_selected_document;
-        protected override string GraphSubtitle => Resources.PairSimViewer_Pairwise_Similarity_Graph;
-        protected override string AxisTitleX => Resources.PairSimViewerForm_Similarity_Values;
-        protected override string AxisTitleY => Resources.PairSimViewerForm_Frequencies;
-        protected override string SeriesName => Resources.PairSimViewerForm_Patents;
 
         /// <summary>
         /// Number of values in each of the equally wide classes between the lower and upper bound;
@@ -45,7 +41,7 @@ namespace BasicViewers
             maxY = Math.Max(5, Math.Ceiling(Frequencies(minX, maxX).Max() / 5.0) * 5);
         }
 
-        protected override void DrawSeries(Graphics graphics, Func<double, double, PointF> map, RectangleF plotArea)
+        protected override void DrawSeries(Graphics graphics, Func<double, double, PointF> map)
         {
             GetRanges(out var minX, out var maxX, out _, out _);
             var frequencies = Frequencies(minX, maxX);
