@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using DalreVia.Documents;
 using DalreVia.Plugins;
-using DalreVia.Plugins.Evaluators;
 using DalreVia.Projects;
 using FlexNGrams;
 using GenericHelpers.Progress;
@@ -22,7 +21,6 @@ namespace Tests
     public class FlexNGramsTests : IDisposable
     {
         private static readonly Guid FlexTypeId = new Guid("7719A409-DD5D-433A-A47A-D85E7C93030B");
-        private static readonly object ScanLock = new object();
 
         private const string Text1 = "alpha beta gamma alpha beta";
         private const string Text2 = "beta gamma delta";
@@ -35,11 +33,7 @@ namespace Tests
 
         public FlexNGramsTests()
         {
-            lock (ScanLock)
-            {
-                if (AvailableEvaluators.Instance.Find(FlexTypeId) == null)
-                    AvailableEvaluators.Instance.Scan(Path.GetDirectoryName(typeof(FlexNGramsEvaluator).Assembly.Location));
-            }
+            MainFormTests.EnsureScanned();
             project = new Project(fileName, controller, true);
         }
 
