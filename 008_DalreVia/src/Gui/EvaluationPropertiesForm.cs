@@ -17,7 +17,7 @@ namespace DalreVia.Gui
   class EvaluationPropertiesForm : Form
   {
     readonly Evaluation evaluation;
-    readonly TextBox titleTextBox = new TextBox();
+    internal readonly TextBox titleTextBox = new TextBox();
     internal readonly ComboBox evaluatorComboBox = new ComboBox();
     readonly Button evaluatorConfigureButton = new Button();
     internal readonly ListBox filterListBox = new ListBox();
@@ -99,6 +99,7 @@ namespace DalreVia.Gui
       cancelButton.DialogResult = DialogResult.Cancel;
       AcceptButton = okButton;
       CancelButton = cancelButton;
+      Controls.AddRange(new Control[] { titleTextBox, evaluatorComboBox, filterListBox, filterComboBox });
     }
 
     void AddLabel(string text, int x, int y)
