@@ -26,9 +26,6 @@ namespace DalreVia
 		[STAThread]
 		static void Main(string[] args)
 		{
-			Application.EnableVisualStyles();
-			Application.SetCompatibleTextRenderingDefault(false);
-
 			var extra = new List<string>();
 			Dictionary<string, string> options;
 			try
@@ -53,6 +50,9 @@ namespace DalreVia
 				return;
 			}
 
+			// Windows Forms needs a display from here on; help and option errors above do not.
+			Application.EnableVisualStyles();
+			Application.SetCompatibleTextRenderingDefault(false);
 			ScanPlugins(Path.GetDirectoryName(Application.ExecutablePath));
 			Application.Run(new MainForm(options, extra));
 		}
