@@ -12,6 +12,7 @@ namespace Tests
 	/// <summary>
 	/// Batch mode: the program run as a process with command-line options.
 	/// </summary>
+	[Collection("Program start")]
 	public class BatchTests : IDisposable
 	{
 		readonly string folder = Path.Combine(Path.GetTempPath(), "batch-" + Guid.NewGuid().ToString("N"));

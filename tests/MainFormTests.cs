@@ -16,8 +16,17 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
+	/// The program's scan and its windows run alone, after the tests that run in parallel.
+	/// </summary>
+	[CollectionDefinition("Program start", DisableParallelization = true)]
+	public class ProgramStartCollection
+	{
+	}
+
+	/// <summary>
 	/// The program's start: the plug-in scan and the jobs the main window does for the project view.
 	/// </summary>
+	[Collection("Program start")]
 	public class MainFormTests : IDisposable
 	{
 		static readonly object ScanLock = new object();
