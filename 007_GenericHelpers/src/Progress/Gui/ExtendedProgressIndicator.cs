@@ -195,9 +195,9 @@ namespace GenericHelpers.Progress.Gui
         }
 
         private void Assign() {
-            // While hidden, nothing is painted. The VisibleChanged handler repaints from the
-            // stored fields once the control is shown.
-            if (!visible) {
+            // While hidden, or once the closed form has no window left, nothing is painted. The
+            // VisibleChanged handler repaints from the stored fields once the control is shown.
+            if (!visible || !IsHandleCreated) {
                 return;
             }
             // Calls from other threads do not touch the controls directly. The first one schedules
