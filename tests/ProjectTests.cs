@@ -53,6 +53,15 @@ namespace DalreVia.Tests
 			documentA.Content.ToString() == documentB.Content.ToString() ? 1 : 0;
 	}
 
+	/// <summary>
+	/// Runs alone: it adds its plug-ins to the registries that other tests scan into.
+	/// </summary>
+	[CollectionDefinition("Project model", DisableParallelization = true)]
+	public class ProjectModelCollection
+	{
+	}
+
+	[Collection("Project model")]
 	public class ProjectTests : IDisposable
 	{
 		readonly string folder = Path.Combine(Path.GetTempPath(), "ProjectTests-" + Guid.NewGuid().ToString("N"));
