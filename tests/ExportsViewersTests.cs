@@ -151,7 +151,8 @@ namespace Tests
             BasicExports.Properties.Settings.Default.ExportPath = folder;
             Answering(() => AvailableExports.Instance.Find(CsvExportId).Export(project), form =>
             {
-                if (!(form is CsvExportSettings settings))
+                // The sort list is filled at the end of the dialog's Load: a user can answer only then.
+                if (!(form is CsvExportSettings settings) || Control<ComboBox>(form, "comboBoxSortExportBy").Items.Count == 0)
                     return false;
                 dialog = settings;
                 var delimiters = Control<ComboBox>(form, "comboBoxDelimiter");
