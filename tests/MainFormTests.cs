@@ -144,6 +144,24 @@ namespace Tests
 			Assert.Single(project.Documents);
 		}
 
+		[Fact]
+		public void SaveAsGivesACopyWithTheDocuments()
+		{
+			AddFiles(0, "a.txt", "b.txt");
+			var copy = Path.Combine(Path.GetTempPath(), "mainform-" + Guid.NewGuid().ToString("N") + ".pat");
+			try
+			{
+				Assert.True(form.SaveProjectAs(copy));
+				Assert.Equal(copy, form.Project.Title);
+				Assert.Equal(new[] { 1, 2 }, form.Project.DocumentGroups[0].Select(d => d.DocumentIdInt).OrderBy(i => i));
+			}
+			finally
+			{
+				form.CloseProject();
+				File.Delete(copy);
+			}
+		}
+
 		/// <summary>
 		/// The handler opens the properties dialog; OK keeps the evaluation in the project file,
 		/// Cancel removes it again.

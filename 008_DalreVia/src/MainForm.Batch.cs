@@ -198,7 +198,7 @@ namespace DalreVia
 				using (var connection = new SQLiteConnection(new SQLiteConnectionStringBuilder { DataSource = fileName }.ToString()))
 				{
 					connection.Open();
-					using (var command = new SQLiteCommand("VACUUM;", connection))
+					using (var command = new SQLiteCommand("VACUUM; PRAGMA wal_checkpoint(TRUNCATE);", connection))
 						command.ExecuteNonQuery();
 				}
 				SQLiteConnection.ClearAllPools();

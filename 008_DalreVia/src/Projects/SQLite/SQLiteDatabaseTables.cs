@@ -667,6 +667,9 @@ namespace DalreVia.Projects.SQLite
         {
             // With pooling on, closing the connection can leave handles to the file in the pool.
             // Clearing all pools releases them, so the file can be moved or deleted afterwards.
+            // The write-ahead log is written back first, so the file alone holds all the data.
+            using (var command = new SQLiteCommand("PRAGMA wal_checkpoint(TRUNCATE);", sqliteConnection))
+                command.ExecuteNonQuery();
             sqliteConnection.Close();
 
             // https://system.data.sqlite.org/index.html/wiki?name=Pooling
