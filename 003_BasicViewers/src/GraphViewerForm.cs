@@ -30,6 +30,7 @@ namespace BasicViewers
         internal List<float> Values { get; } = new List<float>();
 
         private readonly string[] texts;
+        private readonly string documentListLabel;
 
         /// <summary>
         /// texts: title and subtitle above the graph, the titles of the x and y axes, and the
@@ -40,7 +41,7 @@ namespace BasicViewers
             this.texts = texts;
             Text = title;
             Size = new Size(900, 560);
-            labelDocumentList.Text = documentListLabel;
+            this.documentListLabel = documentListLabel;
 
             var panelLeft = new Panel { Dock = DockStyle.Left, Width = 260, Padding = new Padding(6) };
             panelLeft.Controls.Add(listBoxDocuments);
@@ -77,6 +78,8 @@ namespace BasicViewers
             if (SelectedEvaluation != null)
                 documents.AddRange(SelectedEvaluation.Project.DocumentGroups[0]);
             listBoxDocuments.Items.AddRange(documents.Select(d => (object)d.Title).ToArray());
+            // The (x) of the label stands for the number of documents listed.
+            labelDocumentList.Text = documentListLabel.Replace("(x)", "(" + documents.Count.ToString(CultureInfo.CurrentCulture) + ")");
             if (documents.Count > 0)
                 listBoxDocuments.SelectedIndex = 0;
             else

@@ -26,6 +26,7 @@ namespace FlexNGrams
             // DrawItem is hooked here rather than in the designer. The list's DrawMode is
             // OwnerDrawFixed, so its items stay invisible without this handler.
             listBoxNGramFilter.DrawItem += ListBoxNGramFilter_DrawItem;
+            buttonReset.Click += (sender, e) => Configuration = null;
             ConfigurationError = false;
             var linkageTypeList = EnumToHumanReadableConverter.Convert(typeof(FlexNGramsConfiguration.LinkageTypes));
             var similarityCoefficientList = EnumToHumanReadableConverter.Convert(typeof(FlexNGramsConfiguration.SimilarityCoefficients));
@@ -131,6 +132,7 @@ namespace FlexNGrams
                     numericUpDownAdditionalValueSimilarityCoefficient.Value = 1;
                     checkBoxNGramFilter.Checked = false;
                     textFilterConfigs = new List<TextFilterConfig>();
+                    listBoxNGramFilter.Items.Clear();
                     checkBoxDeleteNGramRecurrences.Checked = false;
                     numericUpDownThresholdAbsoluteValue.Value = 0.00m;
                     checkBoxPrintPercentileBeforeEvaluation.Checked = false;

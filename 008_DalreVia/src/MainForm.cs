@@ -347,7 +347,7 @@ namespace DalreVia
 				var recursive = (ModifierKeys & Keys.Shift) == Keys.Shift;
 				using (var dialog = new FolderBrowserDialog { Description = Resources.Global_Please_select_a_folder_ })
 				{
-					if (dialog.ShowDialog(this) != DialogResult.OK)
+					if (dialog.ShowDialog(this) != DialogResult.OK || !Directory.Exists(dialog.SelectedPath))
 						return;
 					files = Directory.GetFiles(dialog.SelectedPath, "*",
 						recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);

@@ -43,11 +43,13 @@ namespace DalreVia.Gui {
           return;
         }
         project = value;
-        // A null project unbinds all three list boxes. The title is set on the next UpdateStatus.
+        // A null project unbinds all three list boxes and shows the title and buttons without a
+        // project.
         if (project == null) {
           pg1ListBox.DataSource = null;
           pg2ListBox.DataSource = null;
           evaluatorsListBox.DataSource = null;
+          UpdateStatus();
           return;
         }
         var stopwatch = Stopwatch.StartNew();
