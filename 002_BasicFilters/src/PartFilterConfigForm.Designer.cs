@@ -294,7 +294,6 @@ namespace BasicFilters
             // 
             resources.ApplyResources(this.buttonOK, "buttonOK");
             this.tableLayoutPanel1.SetColumnSpan(this.buttonOK, 2);
-            this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.buttonOK.Name = "buttonOK";
             this.buttonOK.UseVisualStyleBackColor = true;
             this.buttonOK.Click += new System.EventHandler(this.ButtonOkClick);

@@ -272,9 +272,10 @@ namespace BasicFilters
         public bool ConfigurationError { get; set; }
         private void ButtonOkClick(object sender, EventArgs e)
         {
-            // The OK button's DialogResult makes the form try to close after this handler returns.
-            // OnFormClosing cancels that while this flag is set. All three checks run, so the user
-            // sees every problem at once.
+            // The handler sets DialogResult itself once the checks have run, since Mono closes the
+            // form as soon as a button's DialogResult is set, before its Click handler runs.
+            // OnFormClosing cancels that close while this flag is set. All three checks run, so the
+            // user sees every problem at once.
             ConfigurationError = false;
             // Only an empty list is rejected here. A null list passes this check.
             if (startWords != null &&
@@ -306,6 +307,7 @@ namespace BasicFilters
                     MessageBoxIcon.Error);
                 ConfigurationError = true;
             }
+            DialogResult = DialogResult.OK;
         }
 
         /// <summary>

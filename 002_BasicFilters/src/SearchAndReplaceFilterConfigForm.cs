@@ -335,14 +335,16 @@ namespace BasicFilters
 
         private void ButtonOKClick(object sender, EventArgs e)
         {
-            // A true flag makes FormClosing cancel the close, so the OK button's DialogResult does
-            // not dismiss the dialog while the filter list is empty.
+            // DialogResult is set here, after the check, since Mono closes the form as soon as a
+            // button's DialogResult is set. A true flag makes FormClosing cancel the close, so the
+            // dialog stays open while the filter list is empty.
             ConfigurationError = false;
             if (filterList.Count < 1)
             {
                 MessageBox.Show(Properties.Resources.SearchAndReplaceFilterConfigForm_The_filter_list_is_empty, Properties.Resources.Global_Error_in_the_configuration_of_the_filter, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 ConfigurationError = true;
             }
+            DialogResult = DialogResult.OK;
         }
 
         private void ButtonSelectDebugDirClick(object sender, EventArgs e)
@@ -378,8 +380,9 @@ namespace BasicFilters
 
         private void SearchAndReplaceFilterConfigFormFormClosing(object sender, FormClosingEventArgs e)
         {
-            // Cancelling here keeps the dialog open after OK with an empty filter list.
-            if (ConfigurationError)
+            // Cancelling here keeps the dialog open after OK with an empty filter list. Mono raises
+            // this before ButtonCancelClick, so a close by Cancel is not held by the flag.
+            if (ConfigurationError && DialogResult == DialogResult.OK)
             {
                 e.Cancel = true;
             }

@@ -288,8 +288,9 @@ namespace BasicFilters
         }
 
         /// <summary>
-        /// The okButton DialogResult starts closing the form after this handler. The errors found
-        /// here make FormClosing cancel that close.
+        /// Sets DialogResult after the checks, which starts closing the form (Mono closes it as
+        /// soon as a button's DialogResult is set). The errors found here make FormClosing cancel
+        /// that close.
         /// </summary>
         private void OkButtonClick(object sender, EventArgs e)
         {
@@ -342,6 +343,7 @@ namespace BasicFilters
                     configurationError = true;
                 }
             }
+            DialogResult = DialogResult.OK;
         }
 
         private static bool IsValidRegex(string pattern)
@@ -536,7 +538,6 @@ namespace BasicFilters
             // okButton
             // 
             resources.ApplyResources(okButton, "okButton");
-            okButton.DialogResult = DialogResult.OK;
             okButton.Name = "okButton";
             okButton.UseVisualStyleBackColor = true;
             okButton.Click += OkButtonClick;

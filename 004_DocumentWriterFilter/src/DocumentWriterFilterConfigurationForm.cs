@@ -437,6 +437,10 @@ namespace DocumentWriterFilter
                         MessageBoxButtons.OK, MessageBoxIcon.Error);
                 ConfigurationError = true;
             }
+
+            // Set after the checks, since Mono closes the form as soon as a button's DialogResult
+            // is set; FormClosing cancels the close while ConfigurationError is set.
+            DialogResult = DialogResult.OK;
         }
 
         /// <summary>
@@ -446,10 +450,11 @@ namespace DocumentWriterFilter
         /// <param name="e">The <see cref="FormClosingEventArgs"/> instance containing the event data.</param>
         private void DocumentWriterFilterConfigurationFormFormClosing(object sender, FormClosingEventArgs e)
         {
-            // The OK button carries DialogResult.OK, so the form starts closing right after
-            // ButtonOkClick. Cancelling here is what keeps the dialog open when that handler set
-            // ConfigurationError. ButtonCancelClick clears the flag so Cancel always gets through.
-            if (ConfigurationError)
+            // ButtonOkClick sets DialogResult.OK after its checks, so the form starts closing then.
+            // Cancelling here is what keeps the dialog open when that handler set
+            // ConfigurationError. Mono raises this before ButtonCancelClick, so only a close by OK
+            // is held and Cancel always gets through.
+            if (ConfigurationError && DialogResult == DialogResult.OK)
             {
                 e.Cancel = true;
             }
