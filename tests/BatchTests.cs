@@ -2,9 +2,11 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 using DalreVia.Plugins;
 using DalreVia.Projects;
 using GenericHelpers.Progress;
+using TermDocumentMatrixEvaluator;
 using Xunit;
 
 namespace Tests
@@ -85,6 +87,32 @@ namespace Tests
 			{
 				project.Tables.Dispose();
 			}
+		}
+
+		/// <summary>
+		/// With a token the term-document matrix evaluator writes its file into -o during -a, so
+		/// batch mode must create the folder before the analysis.
+		/// </summary>
+		[Fact]
+		public void TdmRunWithATokenWritesIntoAnOutputFolderThatDoesNotExistYet()
+		{
+			var project = new Project(fileName, new DummyProcessController(), false);
+			var evaluation = new Evaluation(Guid.NewGuid(), "TDM", project);
+			project.Evaluations.Add(evaluation);
+			var parameters = new StringWriter();
+			new XmlSerializer(typeof(TermDocumentMatrixEvaluatorConfiguration)).Serialize(parameters, new TermDocumentMatrixEvaluatorConfiguration
+			{
+				DocumentLocation = folder, NgramSize = 1, WindowSize = 1, MinWordLength = 1,
+				MinDocumentsContainTerm = 1, MinAbsoluteTermFrequency = 1, ExportCsv = true, BlackOrWhitelist = new string[0]
+			});
+			evaluation.EvaluatorStorage.EvaluatorParameters = new EvaluatorParameters(Guid.NewGuid(), new Guid("9D2C2D83-2585-403F-8112-E30530C8703C"), "TDM", "", parameters.ToString());
+			project.Tables.Dispose();
+
+			var output = Path.Combine(folder, "new", "out");
+			var printed = Run($"-p \"{fileName}\" -1 \"{Data("group1")}\" -2 \"{Data("group2")}\" -a -e -o \"{output}\" --Token=TK -q -x");
+
+			Assert.True(File.Exists(Path.Combine(output, "TK.csv")), printed);
+			Assert.Contains(Directory.GetFiles(output, "*.csv"), name => File.ReadAllText(name).Contains("Document a1"));
 		}
 
 		[Fact]

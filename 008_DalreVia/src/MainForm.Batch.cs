@@ -138,6 +138,21 @@ namespace DalreVia
 					return false;
 			}
 
+			// With a token the evaluators write their own files into the -o folder during the
+			// analysis, so it is created before the evaluations run.
+			if (HasOption(Resources.Global_Folder))
+			{
+				try
+				{
+					Directory.CreateDirectory(options[Resources.Global_Folder]);
+				}
+				catch (Exception ex)
+				{
+					WriteLog(Resources.MainForm_An_error_occurred_while_creating_the_folder_for_batch_processing_ + " " + ex.Message, true);
+					return false;
+				}
+			}
+
 			if (HasOption(Resources.Global_Evaluate))
 			{
 				if (!Analyse())
