@@ -149,6 +149,10 @@ namespace Tests
 		{
 			AddFiles(0, "a.txt", "b.txt");
 			var copy = Path.Combine(Path.GetTempPath(), "mainform-" + Guid.NewGuid().ToString("N") + ".pat");
+			// An error box of a failed save or reopen is closed, so the test fails instead of waiting.
+			var timer = new Timer { Interval = 500 };
+			timer.Tick += (sender, e) => Application.OpenForms.Cast<Form>().Where(open => open != form).ToList().ForEach(open => open.Close());
+			timer.Start();
 			try
 			{
 				Assert.True(form.SaveProjectAs(copy));
@@ -157,6 +161,7 @@ namespace Tests
 			}
 			finally
 			{
+				timer.Dispose();
 				form.CloseProject();
 				File.Delete(copy);
 			}
