@@ -109,6 +109,41 @@ class P { static void Main() {
         }
     }
 
+    /// <summary>
+    /// Add opens the filter dialog; its OK with no filter list shows an error box (closed here)
+    /// and keeps the dialog open, so the Cancel that follows leaves the collection empty.
+    /// </summary>
+    [Fact]
+    public void AddedFilterWithoutAListIsRefused()
+    {
+        var filters = new List<TextFilterConfig>();
+        var clicked = new List<string>();
+        using (var collectionForm = new TextFilterCollectionForm(filters))
+        using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+        {
+            timer.Tick += (s, e) =>
+            {
+                var dialog = System.Windows.Forms.Application.OpenForms.OfType<TextFilterConfigForm>().SingleOrDefault();
+                var boxes = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>()
+                    .Where(f => !f.InvokeRequired && f != dialog && f != collectionForm).ToList();
+                boxes.ForEach(f => f.Close());
+                if (boxes.Any())
+                    clicked.Add("error box");
+                if (dialog == null || boxes.Any() || clicked.Count == 1 || clicked.Count > 2)
+                    return;
+                clicked.Add(clicked.Any() ? "buttonCancel" : "buttonOK");
+                var button = (System.Windows.Forms.Button)dialog.Controls.Find(clicked.Last(), true).Single();
+                // clicked after the tick, since a timer does not tick again while its handler waits
+                dialog.BeginInvoke(new Action(button.PerformClick));
+            };
+            collectionForm.Show();
+            timer.Start();
+            ((System.Windows.Forms.Button)collectionForm.Controls.Find("buttonAddFilter", true).Single()).PerformClick();
+        }
+        Assert.Empty(filters);
+        Assert.Equal(new[] { "buttonOK", "error box", "buttonCancel" }, clicked);
+    }
+
     [Fact]
     public void TextFilterReplacesSynonymsAndReportsDuplicates()
     {

@@ -38,7 +38,7 @@ namespace GenericHelpers.ListEditor
                 AcceptsReturn = true,
                 Dock = DockStyle.Fill
             };
-            buttonOk = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            buttonOk = new Button { Text = "OK" };
             buttonCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
             var buttonPanel = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true, FlowDirection = FlowDirection.RightToLeft, Padding = new Padding(6) };
             buttonPanel.Controls.AddRange(new Control[] { buttonCancel, buttonOk });
@@ -76,10 +76,11 @@ namespace GenericHelpers.ListEditor
             }
             if (!AcceptItems(items))
             {
-                DialogResult = DialogResult.None;
                 return;
             }
             filterListItems = items;
+            // set only here, since Mono closes the form as soon as DialogResult is set
+            DialogResult = DialogResult.OK;
         }
     }
 }

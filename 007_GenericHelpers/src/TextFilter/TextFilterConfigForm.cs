@@ -18,8 +18,9 @@ namespace GenericHelpers.TextFilter
         /// </summary>
         private TextFilterListEditor.FilterListOptions filterListOptions;
         /// <summary>
-        /// Set by ButtonOkClick, which runs before the close that buttonOK's DialogResult triggers.
-        /// FormClosing cancels that close while this is true.
+        /// Set by ButtonOkClick, which sets DialogResult itself only once its checks have passed,
+        /// since Mono closes the form as soon as DialogResult is set. FormClosing cancels a close
+        /// by OK while this is true.
         /// </summary>
         private bool ConfigurationError { get; set; }
 
@@ -205,6 +206,7 @@ namespace GenericHelpers.TextFilter
                     }
                 }
             }
+            DialogResult = DialogResult.OK;
         }
 
         /// <summary>
@@ -366,8 +368,9 @@ namespace GenericHelpers.TextFilter
         private void TextFilterConfigFormClosing(object sender, FormClosingEventArgs e)
         {
             // This runs for every close, including Cancel and the window's close box. Only
-            // ButtonOkClick sets the flag.
-            if (ConfigurationError)
+            // ButtonOkClick sets the flag. Mono raises this before ButtonCancelClick, so a close by
+            // Cancel is not held by the flag.
+            if (ConfigurationError && DialogResult == DialogResult.OK)
             {
                 e.Cancel = true;
                 return;
