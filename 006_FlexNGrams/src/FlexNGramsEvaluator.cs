@@ -39,6 +39,7 @@ namespace FlexNGrams
         private readonly object lockObject = new object();
         private readonly object lockObjectEmptyNGramDocuments = new object();
         private readonly object lockObjectTermFrequencyFiltering = new object();
+        private static readonly object lockObjectTextFilter = new object();
         private readonly object getNGramsDocumentLockObject = new object();
 
         private MemoryCache ngramCache;
@@ -940,8 +941,15 @@ namespace FlexNGrams
                 newNGramDictionaryBuilder.AppendLine(nGram.Key);
             }
 
+            string filteredText;
+            // TextFilter filters through a RichTextBox with a Font, and Mono's libgdiplus does not
+            // let several threads use fonts at once. The other n-gram work stays parallel.
+            lock (lockObjectTextFilter)
+            {
+                filteredText = FilterString(newNGramDictionaryBuilder.ToString(), documentTitle, textFilterConfigs);
+            }
             var filteredNGramDictionary =
-                FilterString(newNGramDictionaryBuilder.ToString(), documentTitle, textFilterConfigs).Split(Environment.NewLine.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                filteredText.Split(Environment.NewLine.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
             // Throws when the filters leave no N-gram at all, rather than returning an empty
             // dictionary.
             if (filteredNGramDictionary.Length == 0)
