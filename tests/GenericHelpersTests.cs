@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using GenericHelpers.Collections;
 using GenericHelpers.NGrams;
 using GenericHelpers.TextFilter;
@@ -119,26 +120,27 @@ class P { static void Main() {
         var filters = new List<TextFilterConfig>();
         var clicked = new List<string>();
         using (var collectionForm = new TextFilterCollectionForm(filters))
-        using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+        using (var timer = new Timer { Interval = 200 })
         {
             timer.Tick += (s, e) =>
             {
-                var dialog = System.Windows.Forms.Application.OpenForms.OfType<TextFilterConfigForm>().SingleOrDefault();
-                var boxes = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>()
-                    .Where(f => !f.InvokeRequired && f != dialog && f != collectionForm).ToList();
+                var dialog = Application.OpenForms.OfType<TextFilterConfigForm>().SingleOrDefault();
+                var boxes = Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired && f != dialog && f != collectionForm).ToList();
                 boxes.ForEach(f => f.Close());
                 if (boxes.Any())
                     clicked.Add("error box");
-                if (dialog == null || boxes.Any() || clicked.Count == 1 || clicked.Count > 2)
+                // OK first, Cancel once the error box is closed
+                var next = clicked.Count == 0 ? "buttonOK" : clicked.Count == 2 ? "buttonCancel" : null;
+                if (dialog == null || boxes.Any() || next == null)
                     return;
-                clicked.Add(clicked.Any() ? "buttonCancel" : "buttonOK");
-                var button = (System.Windows.Forms.Button)dialog.Controls.Find(clicked.Last(), true).Single();
+                clicked.Add(next);
+                var button = (Button)dialog.Controls.Find(next, true).Single();
                 // clicked after the tick, since a timer does not tick again while its handler waits
                 dialog.BeginInvoke(new Action(button.PerformClick));
             };
             collectionForm.Show();
             timer.Start();
-            ((System.Windows.Forms.Button)collectionForm.Controls.Find("buttonAddFilter", true).Single()).PerformClick();
+            ((Button)collectionForm.Controls.Find("buttonAddFilter", true).Single()).PerformClick();
         }
         Assert.Empty(filters);
         Assert.Equal(new[] { "buttonOK", "error box", "buttonCancel" }, clicked);
