@@ -209,197 +209,203 @@ namespace BasicExports
         private static void BackgroundExport(IProcessController processController, IProject project, IEvaluation evaluation, string filename, CsvExportSettings csvExportSettings)
         {
             var csvExportOutput = File.CreateText(filename);
-
-            var exportLine = new List<string>();
-
-            #region Prepare the Export Group1, sort by the key and handle duplicates
-
-            var csvExportGroup1 = GetCsvExportDictionary(project.DocumentGroups[1], processController, csvExportSettings, CsvExport_Preparation_of_Document_Group__1_of_2_);
-            // Cancelling during preparation returns before any row is written.
-            if (processController.CancellationPending) return;
-
-            var csvExportGroup2 = GetCsvExportDictionary(project.DocumentGroups[0], processController, csvExportSettings, CsvExport_Preparation_of_Document_Group__2_of_2_);
-            if (processController.CancellationPending) return;
-
-            List<KeyValuePair<string, IReadOnlyDocument>> csvExportGroup1EnumerableSortedByKey;
-            List<KeyValuePair<string, IReadOnlyDocument>> csvExportGroup2EnumerableSortedByKey;
-            if (csvExportSettings.ReverseSorting)
+            try
             {
-                processController.Progress.Report(string.Format(CsvExport_Preparation_ExportGroup_0___Reversing_the_sort_order, 1));
-                // The lists are built crosswise: rows come from the dictionary of
-                // DocumentGroups[0] and columns from that of DocumentGroups[1]. Swapping the
-                // sources transposes the matrix.
-                csvExportGroup1EnumerableSortedByKey = new List<KeyValuePair<string, IReadOnlyDocument>>(from kvp in csvExportGroup2 orderby kvp.Key descending select kvp);
+                var exportLine = new List<string>();
 
-                processController.Progress.Report(string.Format(CsvExport_Preparation_ExportGroup_0___Reversing_the_sort_order, 2));
-                csvExportGroup2EnumerableSortedByKey = new List<KeyValuePair<string, IReadOnlyDocument>>(from kvp in csvExportGroup1 orderby kvp.Key descending select kvp);
+                #region Prepare the Export Group1, sort by the key and handle duplicates
 
-                // After a descending sort only the first key is checked, after an ascending sort
-                // only the last. A null or empty checked key aborts with an ArgumentException. An
-                // empty group makes First() or Last() throw instead.
-                if (string.IsNullOrEmpty(csvExportGroup1EnumerableSortedByKey.First().Key))
-                    throw new ArgumentException(string.Format(CsvExport_Export_Group__0__has_an_invalid_first_element_, 1));
+                var csvExportGroup1 = GetCsvExportDictionary(project.DocumentGroups[1], processController, csvExportSettings, CsvExport_Preparation_of_Document_Group__1_of_2_);
+                // Cancelling during preparation returns before any row is written.
+                if (processController.CancellationPending) return;
 
-                if (string.IsNullOrEmpty(csvExportGroup2EnumerableSortedByKey.First().Key))
-                    throw new ArgumentException(string.Format(CsvExport_Export_Group__0__has_an_invalid_first_element_, 2));
-            }
-            else
-            {
-                processController.Progress.Report(string.Format(CsvExport_Preparation_of_Export_Group__0_, 1));
-                csvExportGroup1EnumerableSortedByKey = new List<KeyValuePair<string, IReadOnlyDocument>>(from kvp in csvExportGroup2 orderby kvp.Key select kvp);
+                var csvExportGroup2 = GetCsvExportDictionary(project.DocumentGroups[0], processController, csvExportSettings, CsvExport_Preparation_of_Document_Group__2_of_2_);
+                if (processController.CancellationPending) return;
 
-                processController.Progress.Report(string.Format(CsvExport_Preparation_of_Export_Group__0_, 2));
-                csvExportGroup2EnumerableSortedByKey = new List<KeyValuePair<string, IReadOnlyDocument>>(from kvp in csvExportGroup1 orderby kvp.Key select kvp);
+                List<KeyValuePair<string, IReadOnlyDocument>> csvExportGroup1EnumerableSortedByKey;
+                List<KeyValuePair<string, IReadOnlyDocument>> csvExportGroup2EnumerableSortedByKey;
+                if (csvExportSettings.ReverseSorting)
+                {
+                    processController.Progress.Report(string.Format(CsvExport_Preparation_ExportGroup_0___Reversing_the_sort_order, 1));
+                    // The lists are built crosswise: rows come from the dictionary of
+                    // DocumentGroups[0] and columns from that of DocumentGroups[1]. Swapping the
+                    // sources transposes the matrix.
+                    csvExportGroup1EnumerableSortedByKey = new List<KeyValuePair<string, IReadOnlyDocument>>(from kvp in csvExportGroup2 orderby kvp.Key descending select kvp);
 
-                if (string.IsNullOrEmpty(csvExportGroup1EnumerableSortedByKey.Last().Key))
-                    throw new ArgumentException(string.Format(CsvExport_Export_Group__0__has_an_invalid_last_element_, 1));
+                    processController.Progress.Report(string.Format(CsvExport_Preparation_ExportGroup_0___Reversing_the_sort_order, 2));
+                    csvExportGroup2EnumerableSortedByKey = new List<KeyValuePair<string, IReadOnlyDocument>>(from kvp in csvExportGroup1 orderby kvp.Key descending select kvp);
 
-                if (string.IsNullOrEmpty(csvExportGroup2EnumerableSortedByKey.Last().Key))
-                    throw new ArgumentException(string.Format(CsvExport_Export_Group__0__has_an_invalid_last_element_, 2));
-            }
+                    // After a descending sort only the first key is checked, after an ascending sort
+                    // only the last. A null or empty checked key aborts with an ArgumentException. An
+                    // empty group makes First() or Last() throw instead.
+                    if (string.IsNullOrEmpty(csvExportGroup1EnumerableSortedByKey.First().Key))
+                        throw new ArgumentException(string.Format(CsvExport_Export_Group__0__has_an_invalid_first_element_, 1));
 
-            #endregion
+                    if (string.IsNullOrEmpty(csvExportGroup2EnumerableSortedByKey.First().Key))
+                        throw new ArgumentException(string.Format(CsvExport_Export_Group__0__has_an_invalid_first_element_, 2));
+                }
+                else
+                {
+                    processController.Progress.Report(string.Format(CsvExport_Preparation_of_Export_Group__0_, 1));
+                    csvExportGroup1EnumerableSortedByKey = new List<KeyValuePair<string, IReadOnlyDocument>>(from kvp in csvExportGroup2 orderby kvp.Key select kvp);
+
+                    processController.Progress.Report(string.Format(CsvExport_Preparation_of_Export_Group__0_, 2));
+                    csvExportGroup2EnumerableSortedByKey = new List<KeyValuePair<string, IReadOnlyDocument>>(from kvp in csvExportGroup1 orderby kvp.Key select kvp);
+
+                    if (string.IsNullOrEmpty(csvExportGroup1EnumerableSortedByKey.Last().Key))
+                        throw new ArgumentException(string.Format(CsvExport_Export_Group__0__has_an_invalid_last_element_, 1));
+
+                    if (string.IsNullOrEmpty(csvExportGroup2EnumerableSortedByKey.Last().Key))
+                        throw new ArgumentException(string.Format(CsvExport_Export_Group__0__has_an_invalid_last_element_, 2));
+                }
+
+                #endregion
 
 
-            #region Finally make the Export
+                #region Finally make the Export
 
-            processController.Progress.Start();
-            processController.Progress.Report(CsvExport_Creating_the_CSV_File);
+                processController.Progress.Start();
+                processController.Progress.Report(CsvExport_Creating_the_CSV_File);
 
-            var progress = csvExportGroup1EnumerableSortedByKey.Count();
-
-            exportLine.Clear();
-            // "0" fills the top-left corner cell above the row titles.
-            exportLine.Add("0");
-            exportLine.AddRange(from keyValuePairGroup2 in csvExportGroup2EnumerableSortedByKey select keyValuePairGroup2.Value.Title);
-
-            string deli;
-            switch (csvExportSettings.Delimiter)
-            {
-                case ";":
-                case ",":
-                    deli = csvExportSettings.Delimiter;
-                    break;
-                case "{Tab}":
-                    deli = "\t";
-                    break;
-                case "{Space}":
-                    deli = " ";
-                    break;
-                default:
-                    // Only the four delimiter choices above are accepted; anything else aborts the
-                    // export.
-                    throw new Exception("Delimiter Mark unknown!");
-            }
-
-            csvExportOutput.WriteLine(string.Join(deli, exportLine.ToArray()));
-
-            // Cultures are created once, not per cell.
-            var cultureInfoEnUs = new CultureInfo("en-US");
-            var cultureInfoDeDe = new CultureInfo("de-DE");
-
-            var progressCounter = 0;
-            foreach (var keyValuePairGroup1 in csvExportGroup1EnumerableSortedByKey)
-            {
-                if (processController.CancellationPending)
-                    throw new CancelException(CsvExportSettings_The_Export_was_canceled_by_the_user_);
-
-                progressCounter++;
-
-                // This reports whole percent of rows done, e.g. row 3 of 12 reports 25.
-                processController.Progress.Report((int)((float)progressCounter / progress * 100.0));
+                var progress = csvExportGroup1EnumerableSortedByKey.Count();
 
                 exportLine.Clear();
-                exportLine.Add(keyValuePairGroup1.Value.Title);
+                // "0" fills the top-left corner cell above the row titles.
+                exportLine.Add("0");
+                exportLine.AddRange(from keyValuePairGroup2 in csvExportGroup2EnumerableSortedByKey select keyValuePairGroup2.Value.Title);
 
-                var forCounter2 = 0;
-                foreach (var keyValuePairGroup2 in csvExportGroup2EnumerableSortedByKey)
+                string deli;
+                switch (csvExportSettings.Delimiter)
                 {
-                    forCounter2++;
+                    case ";":
+                    case ",":
+                        deli = csvExportSettings.Delimiter;
+                        break;
+                    case "{Tab}":
+                        deli = "\t";
+                        break;
+                    case "{Space}":
+                        deli = " ";
+                        break;
+                    default:
+                        // Only the four delimiter choices above are accepted; anything else aborts the
+                        // export.
+                        throw new Exception("Delimiter Mark unknown!");
+                }
 
-                    float value;
-                    try
+                csvExportOutput.WriteLine(string.Join(deli, exportLine.ToArray()));
+
+                // Cultures are created once, not per cell.
+                var cultureInfoEnUs = new CultureInfo("en-US");
+                var cultureInfoDeDe = new CultureInfo("de-DE");
+
+                var progressCounter = 0;
+                foreach (var keyValuePairGroup1 in csvExportGroup1EnumerableSortedByKey)
+                {
+                    if (processController.CancellationPending)
+                        throw new CancelException(CsvExportSettings_The_Export_was_canceled_by_the_user_);
+
+                    progressCounter++;
+
+                    // This reports whole percent of rows done, e.g. row 3 of 12 reports 25.
+                    processController.Progress.Report((int)((float)progressCounter / progress * 100.0));
+
+                    exportLine.Clear();
+                    exportLine.Add(keyValuePairGroup1.Value.Title);
+
+                    var forCounter2 = 0;
+                    foreach (var keyValuePairGroup2 in csvExportGroup2EnumerableSortedByKey)
                     {
-                        if (csvExportSettings.ExportTriangularMatrix)
+                        forCounter2++;
+
+                        float value;
+                        try
                         {
-                            // Counters are 1-based row and column positions, so cells left of the
-                            // diagonal stay blank. This gives a triangle only when rows and
-                            // columns hold the same documents in the same order.
-                            if (progressCounter > forCounter2)
-                                value = float.NaN;
+                            if (csvExportSettings.ExportTriangularMatrix)
+                            {
+                                // Counters are 1-based row and column positions, so cells left of the
+                                // diagonal stay blank. This gives a triangle only when rows and
+                                // columns hold the same documents in the same order.
+                                if (progressCounter > forCounter2)
+                                    value = float.NaN;
+                                else
+                                {
+                                    if (forCounter2 == progressCounter)
+                                    {
+                                        if (csvExportSettings.DoNotExportValuesOnTheDiagonal)
+                                            value = float.NaN;
+                                        else
+                                            value = evaluation.Results[keyValuePairGroup1.Value, keyValuePairGroup2.Value];
+                                    }
+                                    else
+                                    {
+                                        value = evaluation.Results[keyValuePairGroup1.Value, keyValuePairGroup2.Value];
+                                    }
+                                }
+                            }
                             else
                             {
-                                if (forCounter2 == progressCounter)
+                                value = evaluation.Results[keyValuePairGroup1.Value, keyValuePairGroup2.Value];
+                            }
+                            if (float.IsNaN(value))
+                            {
+                                // A triangular export always writes blanks for NaN, whatever
+                                // EmptyFieldsForAllNaNValues says.
+                                if (csvExportSettings.EmptyFieldsForAllNaNValues || csvExportSettings.ExportTriangularMatrix)
                                 {
-                                    if (csvExportSettings.DoNotExportValuesOnTheDiagonal)
-                                        value = float.NaN;
-                                    else
-                                        value = evaluation.Results[keyValuePairGroup1.Value, keyValuePairGroup2.Value];
+                                    exportLine.Add(string.Empty);
                                 }
                                 else
                                 {
-                                    value = evaluation.Results[keyValuePairGroup1.Value, keyValuePairGroup2.Value];
+                                    // Without blanking, NaN is written as the culture-invariant text
+                                    // "NaN", not as a number.
+                                    exportLine.Add(value.ToString(CultureInfo.InvariantCulture));
                                 }
+                                continue;
+                            }
+
+                            if (!csvExportSettings.ExportSimilarityValues)
+                            {
+                                // Dissimilarity is the complement of similarity, e.g. 0.8 becomes 0.2
+                                // and 1 becomes 0.
+                                value = 1.0f - value;
                             }
                         }
+                        catch
+                        {
+                            // A failed result lookup is marked as -1 and handled by the mapping below.
+                            value = -1.0f;
+                        }
+
+                        // Any value equal to -1, whether from a failed lookup or computed, becomes 0
+                        // in similarity mode or 1 in dissimilarity mode.
+                        if (value == -1f)
+                        {
+                            if (csvExportSettings.ExportSimilarityValues) 
+                                value = 0f;
+                            else 
+                                value = 1f;
+                        }
+
+                        // The dot mark uses en-US formatting and the comma mark de-DE. Digits are
+                        // otherwise the same.
+                        if (csvExportSettings.DotAsDecimalMark)
+                            exportLine.Add(value.ToString(cultureInfoEnUs));
                         else
-                        {
-                            value = evaluation.Results[keyValuePairGroup1.Value, keyValuePairGroup2.Value];
-                        }
-                        if (float.IsNaN(value))
-                        {
-                            // A triangular export always writes blanks for NaN, whatever
-                            // EmptyFieldsForAllNaNValues says.
-                            if (csvExportSettings.EmptyFieldsForAllNaNValues || csvExportSettings.ExportTriangularMatrix)
-                            {
-                                exportLine.Add(string.Empty);
-                            }
-                            else
-                            {
-                                // Without blanking, NaN is written as the culture-invariant text
-                                // "NaN", not as a number.
-                                exportLine.Add(value.ToString(CultureInfo.InvariantCulture));
-                            }
-                            continue;
-                        }
-
-                        if (!csvExportSettings.ExportSimilarityValues)
-                        {
-                            // Dissimilarity is the complement of similarity, e.g. 0.8 becomes 0.2
-                            // and 1 becomes 0.
-                            value = 1.0f - value;
-                        }
+                            exportLine.Add(value.ToString(cultureInfoDeDe));
                     }
-                    catch
-                    {
-                        // A failed result lookup is marked as -1 and handled by the mapping below.
-                        value = -1.0f;
-                    }
-
-                    // Any value equal to -1, whether from a failed lookup or computed, becomes 0
-                    // in similarity mode or 1 in dissimilarity mode.
-                    if (value == -1f)
-                    {
-                        if (csvExportSettings.ExportSimilarityValues) 
-                            value = 0f;
-                        else 
-                            value = 1f;
-                    }
-
-                    // The dot mark uses en-US formatting and the comma mark de-DE. Digits are
-                    // otherwise the same.
-                    if (csvExportSettings.DotAsDecimalMark)
-                        exportLine.Add(value.ToString(cultureInfoEnUs));
-                    else
-                        exportLine.Add(value.ToString(cultureInfoDeDe));
+                    csvExportOutput.WriteLine(string.Join(deli, exportLine.ToArray()));
                 }
-                csvExportOutput.WriteLine(string.Join(deli, exportLine.ToArray()));
-            }
-            exportLine.Clear();
-            csvExportOutput.Flush();
-            csvExportOutput.Close();
+                exportLine.Clear();
+                csvExportOutput.Flush();
+                csvExportOutput.Close();
 
-            #endregion 
+                #endregion 
+            }
+            finally
+            {
+                csvExportOutput.Dispose();
+            }
         }
 
         /// <summary>
@@ -448,14 +454,11 @@ namespace BasicExports
                         {
                             // A repeated title gets "--" plus the document id appended, so both
                             // documents keep a column.
-                            if (csvExportGroup.ContainsKey(document.Title))
+                            if (!csvExportGroup.TryAdd(document.Title, document))
                             {
                                 if (!csvExportGroup.TryAdd(document.Title + "--" + document.DocumentId, document))
                                     throw new ArgumentException(string.Format(CsvExport_The_Element___0___could_not_be_added_to_the_ConcurrentDictionary_, document.Title));
                             }
-                            else
-                                if (!csvExportGroup.TryAdd(document.Title, document))
-                                    throw new ArgumentException(string.Format(CsvExport_The_Element___0___could_not_be_added_to_the_ConcurrentDictionary_, document.Title));
                         }
 
                         break;
