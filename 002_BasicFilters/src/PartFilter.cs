@@ -183,9 +183,9 @@ namespace BasicFilters
 
             int retainedTokens= tokenList.Count;  // (only tokens with numbers)
 
-            // No token holds a spaced number, so the per-sentence pass and the config access below
-            // are skipped.
-            if (retainedTokens == 0)
+            // When no token holds a spaced number or no configuration is loaded, the per-sentence
+            // pass and the config access below are skipped.
+            if (retainedTokens == 0 || config == null)
             {
                 return string.Empty;
             }
