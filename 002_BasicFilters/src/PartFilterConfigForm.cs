@@ -324,6 +324,7 @@ namespace BasicFilters
             else
             {
                 e.Cancel = true;
+                ConfigurationError = false;
             }
 
         }
