@@ -284,6 +284,7 @@ namespace BasicFilters {
             errorProvider1.SetIconPadding(ignoreCaseCheckBox, ((int)(resources.GetObject("ignoreCaseCheckBox.IconPadding"))));
             ignoreCaseCheckBox.Name = "ignoreCaseCheckBox";
             ignoreCaseCheckBox.UseVisualStyleBackColor = true;
+            ignoreCaseCheckBox.CheckedChanged += new EventHandler(TextBox1_TextChanged);
             // 
             // groupBox2
             // 
