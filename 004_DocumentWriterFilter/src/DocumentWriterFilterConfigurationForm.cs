@@ -344,11 +344,11 @@ namespace DocumentWriterFilter
                     segments[2] = Environment.UserName + "." + Environment.UserDomainName;
                     // Probes only the profile folder, first as "user.domain", then as the plain
                     // user name. The segments after it are kept unchanged.
-                    if (!Directory.Exists(Path.Combine(segments[0], segments[1], segments[2])))
+                    if (!Directory.Exists(Path.Combine(segments[0] + Path.DirectorySeparatorChar, segments[1], segments[2])))
                     {
                         segments[2] = Environment.UserName;
                     }
-                    if (!Directory.Exists(Path.Combine(segments[0], segments[1], segments[2])))
+                    if (!Directory.Exists(Path.Combine(segments[0] + Path.DirectorySeparatorChar, segments[1], segments[2])))
                     {
                         // there is no valid alternative!
                         bFixFailed = true;
