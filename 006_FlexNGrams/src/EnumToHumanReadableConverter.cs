@@ -198,9 +198,9 @@ namespace FlexNGrams
 			}
 			else
 			{
-				// Looked up first, so an EnumType.EnumValue resource overrides the attribute. This
-				// call passes no culture and uses the current UI culture.
-				pair.HumanReadableName = resourceManager.GetString(FormatEnumValue(enumType, pair.Value));
+				// Looked up first, so an EnumType.EnumValue resource overrides the attribute. A
+				// null cultureInfo means the current UI culture.
+				pair.HumanReadableName = resourceManager.GetString(FormatEnumValue(enumType, pair.Value), cultureInfo);
 
 				if(pair.HumanReadableName == null && attribute != null)
 				{
