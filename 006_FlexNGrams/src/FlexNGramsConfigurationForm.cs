@@ -606,14 +606,14 @@ namespace FlexNGrams
             if (textFilterConfigs == null) { textFilterConfigs = new List<TextFilterConfig>(); }
             // The backup is taken before the editor is opened on the live list. If the editor is
             // not confirmed with OK, the field is rebuilt from the backup, so nothing done there
-            // carries over. The field then refers to a new list, no longer the one passed in
+            // carries over. The field keeps referring to the same list, the one passed in
             // through Configuration.
             var backupClaimFilterCollection = new List<TextFilterConfig>(textFilterConfigs.Count);
             textFilterConfigs.ForEach(filter => backupClaimFilterCollection.Add(new TextFilterConfig(filter)));
             var claimFilterCollectionDesigner = new TextFilterCollectionForm(textFilterConfigs);
             if (claimFilterCollectionDesigner.ShowDialog() != DialogResult.OK)
             {
-                textFilterConfigs = new List<TextFilterConfig>(backupClaimFilterCollection.Count);
+                textFilterConfigs.Clear();
                 backupClaimFilterCollection.ForEach(filter => textFilterConfigs.Add(new TextFilterConfig(filter)));
                 return;
             }
