@@ -148,10 +148,12 @@ namespace GenericHelpers.Collections
             }
             set
             {
+                if (readCache != null)
+                    readCache.Remove(key);
+
                 if (writeCache != null)
                 {
-                    // Overwrites any pending value; nothing reaches storage until a flush, and the
-                    // read cache keeps its old copy.
+                    // Overwrites any pending value; nothing reaches storage until a flush.
                     writeCache[key] = value;
                     AutoFlushWriteCache();
                 }
