@@ -27,7 +27,7 @@ namespace GenericHelpers.Collections
 			}
 			// Expands multi-valued keys into one lookup entry per value, so no comma joining
 			// happens here.
-			return (from string s in collection from string t in collection.GetValues(s) select new { Key = s, Value = t }).ToLookup(p => p.Key, p => p.Value);
+			return (from string s in collection from string t in (collection.GetValues(s) ?? new string[0]) select new { Key = s, Value = t }).ToLookup(p => p.Key, p => p.Value);
 		}
 	}
 }
