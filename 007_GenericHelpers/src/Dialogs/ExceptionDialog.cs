@@ -53,12 +53,19 @@ namespace GenericHelpers.Dialogs
 
                 if (detailsListBox.Items.Count > 0)
                 {
-                    // The extent is measured from the last detail line only, so the horizontal
-                    // scroll range fits that line's width.
-                    int width =
-                        (int)
-                        detailsListBox.CreateGraphics().MeasureString(detailsListBox.Items[detailsListBox.Items.Count - 1].ToString(), detailsListBox.Font).
-                            Width;
+                    // The extent is measured from the widest detail line, so the horizontal
+                    // scroll range fits every line's width.
+                    int width = 0;
+                    using (System.Drawing.Graphics graphics = detailsListBox.CreateGraphics())
+                    {
+                        foreach (object item in detailsListBox.Items)
+                        {
+                            width = Math.Max(width,
+                                (int)
+                                graphics.MeasureString(item.ToString(), detailsListBox.Font).
+                                    Width);
+                        }
+                    }
                     detailsListBox.HorizontalExtent = width;
                 }
             }
