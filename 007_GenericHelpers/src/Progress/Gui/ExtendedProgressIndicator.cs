@@ -418,12 +418,15 @@ namespace GenericHelpers.Progress.Gui
             if (disposed)
                 return;
             if (disposing) {
-                // Only the handle and the tick subscription are released here. The disposed flag
+                // The handle, the tick timer and its subscription are released here. The disposed flag
                 // makes repeated calls return at once.
                 handle.Dispose();
                 tickTimer.Tick -= TickTimerTick;
+                tickTimer.Stop();
+                tickTimer.Dispose();
             }
             disposed = true;
+            base.Dispose(disposing);
         }
 
         private void InitializeComponent() {
