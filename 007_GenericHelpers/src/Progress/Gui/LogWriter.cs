@@ -57,6 +57,7 @@ namespace GenericHelpers.Progress.Gui
 
             // Each entry starts with the date as yyyy-MM-dd, two spaces, the local long time and "
             // - ".
+            richTextBox1.SelectionColor = richTextBox1.ForeColor;
             richTextBox1.AppendText(string.Format("{0} - {1}" + Environment.NewLine, DateTime.Now.ToString("yyyy-MM-dd") + "  " + DateTime.Now.ToLongTimeString(), line));
             richTextBox1.ScrollToCaret();
         }
