@@ -77,18 +77,19 @@ namespace GenericHelpers
         {
             // Each pass compacts the full path again to counter characters, starting at 10. The
             // loop ends after the first pass whose text plus a 10-pixel margin is wider than the
-            // control, and that text is returned.
+            // control, or once the whole path has been returned uncompacted, and that text is returned.
             var counter = 10;
             var shortenedPath = new StringBuilder();
             Size measured;
 
             do
             {
+                shortenedPath.EnsureCapacity(counter + 1);
                 PathCompactPathEx(shortenedPath, path, counter, 0);
                 counter++;
                 measured = TextRenderer.MeasureText(shortenedPath.ToString(), control.Font, new Size(control.Width - 5, 0));
 
-            } while (measured.Width + 10 <= control.Width);
+            } while (measured.Width + 10 <= control.Width && counter <= path.Length + 1);
 
             return shortenedPath.ToString();
         }
