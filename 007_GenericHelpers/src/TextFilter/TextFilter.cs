@@ -71,11 +71,11 @@ namespace GenericHelpers.TextFilter
                                         // The lookbehind and lookahead stop a match next to a
                                         // hyphen, so with "word" the text "word-list" stays
                                         // unchanged.
-                                        pattern = "\\b(?<!-)" + pattern + "\\b(?!-)";
+                                        pattern = "\\b(?<!-)(?:" + pattern + ")\\b(?!-)";
                                     }
                                     else
                                     {
-                                        pattern = "\\b" + pattern + "\\b";
+                                        pattern = "\\b(?:" + pattern + ")\\b";
                                     }
                                 }
 
@@ -201,12 +201,13 @@ namespace GenericHelpers.TextFilter
 
                                     text = textNew;
                                     // The flag is reset after each entry so the next entry's match
-                                    // can be detected on its own. On this debug path filterMatched
-                                    // therefore returns false after a match, unlike the non-debug
-                                    // path.
+                                    // can be detected on its own. The overall result is restored
+                                    // after the loop.
                                     filterMatched = false;
                                 }
                             }
+
+                            filterMatched = debugInfoAdded;
 
                             if (debugInfoAdded && this.textFilterConfig.DebugOutputRtf)
                             {
@@ -246,6 +247,8 @@ namespace GenericHelpers.TextFilter
                                     filterMatched = false;
                                 }
                             }
+
+                            filterMatched = debugInfoAdded;
 
                             if (debugInfoAdded && this.textFilterConfig.DebugOutputRtf)
                             {
@@ -307,11 +310,14 @@ namespace GenericHelpers.TextFilter
 
                                 if (filterMatched)
                                 {
+                                    debugInfoAdded = true;
                                     AddDebugInfoSynonyms(text, dictionaryEntry, textNew);
                                     text = textNew;
                                     filterMatched = false;
                                 }
                             }
+
+                            filterMatched = debugInfoAdded;
                         }
                         else
                         {
@@ -333,11 +339,14 @@ namespace GenericHelpers.TextFilter
 
                                 if (filterMatched)
                                 {
+                                    debugInfoAdded = true;
                                     AddDebugInfoSynonyms(text, dictionaryEntry, textNew);
                                     text = textNew;
                                     filterMatched = false;
                                 }
                             }
+
+                            filterMatched = debugInfoAdded;
                         }
                         else
                         {
