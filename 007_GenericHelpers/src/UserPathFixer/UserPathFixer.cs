@@ -14,6 +14,8 @@ namespace GenericHelpers.UserPathFixer
     {
         private readonly ToolTip toolTip = new ToolTip();
 
+        private bool pathHasFilename;
+
         /// <summary>
         ///     Required designer variable.
         /// </summary>
@@ -44,7 +46,10 @@ namespace GenericHelpers.UserPathFixer
                 folderBrowserDialog.SelectedPath = labelCurrentPath.Tag.ToString();
 
             if (folderBrowserDialog.ShowDialog() != DialogResult.OK) return;
-            labelNewPath.Tag = folderBrowserDialog.SelectedPath;
+            labelNewPath.Tag = pathHasFilename
+                ? System.IO.Path.Combine(folderBrowserDialog.SelectedPath,
+                    System.IO.Path.GetFileName((string) labelCurrentPath.Tag))
+                : folderBrowserDialog.SelectedPath;
             labelNewPath.Text = StringUtils.ShortenPathname(folderBrowserDialog.SelectedPath,
                 labelNewPath.Width, labelNewPath.Font);
 
@@ -63,6 +68,7 @@ namespace GenericHelpers.UserPathFixer
         public bool FixPath(ref string labelTag, bool withFilename = false)
         {
             var pathMustBeSet = false;
+            pathHasFilename = withFilename;
 
             // The Tag holds the full path, while the Text is shortened to fit the label.
             labelCurrentPath.Tag = labelTag;
@@ -91,7 +97,7 @@ namespace GenericHelpers.UserPathFixer
 
                 // If the profile folder doesn't exist, no suggestion is made and the user must
                 // pick one.
-                if (!Directory.Exists(System.IO.Path.Combine(tempPath[0], tempPath[1], tempPath[2])))
+                if (!Directory.Exists(System.IO.Path.Combine(tempPath[0] + System.IO.Path.DirectorySeparatorChar, tempPath[1], tempPath[2])))
                     pathMustBeSet = true;
                 else
                 {
