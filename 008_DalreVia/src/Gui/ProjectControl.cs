@@ -42,6 +42,13 @@ namespace DalreVia.Gui {
         if (project == value) {
           return;
         }
+        if (project != null) {
+          foreach (var documentList in project.DocumentGroups) {
+            documentList.PropertyChanged -= Documents_Changed;
+          }
+          project.Evaluations.PropertyChanged -= Evaluations_Changed;
+          project.PropertyChanged -= Project_PropertyChanged;
+        }
         project = value;
         // A null project unbinds all three list boxes and shows the title and buttons without a
         // project.
