@@ -141,6 +141,7 @@ namespace DalreVia.Projects
 				// Subscribed once, when the timer is first created, so repeated calls never add a
 				// second handler.
 				UpdateTimer.Elapsed += UpdateTimerElapsed;
+				UpdateTimer.Start();
 			}
 			else
 			{
