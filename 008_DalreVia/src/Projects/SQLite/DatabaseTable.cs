@@ -442,19 +442,27 @@ namespace DalreVia.Projects.SQLite
         /// </summary>
         public void Add(int groupId, IEnumerable<Plugins.Documents.IReadOnlyDocument> documents)
         {
-            // Each Add clones its own connection, so the inserts do not run under this
-            // transaction.
+            // All inserts run on one connection under this transaction.
             using (var connection = (SQLiteConnection)MasterConnection.Clone())
             {
                 using (var transaction = connection.BeginTransaction())
                 {
                     try
                     {
-                        foreach (var document in documents)
+                        using (var command = new SQLiteCommand(
+                            "INSERT OR IGNORE INTO [" + TableName + "]"
+                            + " ([group_id], [document_guid]) VALUES (@group_id, @document_guid)",
+                            connection, transaction))
                         {
-                            // A document that fails to insert stops the loop. Earlier inserts have
-                            // already been written on their own connections.
-                            Add(groupId, document);
+                            command.Parameters.Add("@group_id", DbType.Int32).Value = groupId;
+                            command.Parameters.Add("@document_guid", DbType.String);
+                            foreach (var document in documents)
+                            {
+                                // A document that fails to insert stops the loop, and earlier
+                                // inserts are rolled back with the transaction.
+                                command.Parameters["@document_guid"].Value = document.DocumentId.ToString("N");
+                                command.ExecuteNonQuery();
+                            }
                         }
 
                         transaction.Commit();
@@ -804,11 +812,26 @@ namespace DalreVia.Projects.SQLite
                 {
                     try
                     {
-                        // Each Update clones its own connection, so the writes do not run under
-                        // this transaction.
-                        foreach (var document in documents)
+                        // All writes run on this connection under this transaction.
+                        using (var command = new SQLiteCommand(
+                            "INSERT OR REPLACE INTO [" + TableName + "]"
+                            + " ([guid], [id], [title], [meta], [content])"
+                            + " VALUES (@guid, @id, @title, @meta, @content)", connection, transaction))
                         {
-                            Update(document);
+                            command.Parameters.Add("@guid", DbType.String);
+                            command.Parameters.Add("@id", DbType.Int32);
+                            command.Parameters.Add("@title", DbType.String);
+                            command.Parameters.Add("@meta", DbType.String);
+                            command.Parameters.Add("@content", DbType.String);
+                            foreach (var document in documents)
+                            {
+                                command.Parameters["@guid"].Value = document.DocumentId.ToString("N");
+                                command.Parameters["@id"].Value = document.DocumentIdInt;
+                                command.Parameters["@title"].Value = document.Title;
+                                command.Parameters["@meta"].Value = Documents.DocumentXmlWriter.WriteToXml(document.Meta);
+                                command.Parameters["@content"].Value = Documents.DocumentXmlWriter.WriteToXml(document.Content);
+                                command.ExecuteNonQuery();
+                            }
                         }
 
                         transaction.Commit();
