@@ -69,7 +69,7 @@ namespace DalreVia.Projects.SQLite
         {
             using (SQLiteConnection cloned = (SQLiteConnection)MasterConnection.Clone())
             {
-                SQLiteTransaction transaction = cloned.BeginTransaction();
+                SQLiteTransaction transaction = cloned.BeginTransaction(IsolationLevel.ReadCommitted);
 
                 try
                 {
