@@ -535,58 +535,64 @@ namespace DalreVia.Projects.SQLite
                 SQLiteConnection.CreateFile(filename);
 
             Open();
-
-            // The meta table must come first, because its stored version decides whether the other
-            // tables need fixing.
-            metaTable = new MetaTable(sqliteConnection, create);
-
-            // DalreVia project table version
-            var DalreViaTableVersion = metaTable.GetProjectDbVersion();
-
-            // DalreVia current table version
-            int.TryParse(Project.DalreViaProjectCurrentVersion.Replace(".", string.Empty), out var CurrentDalreViaTableVersion);
-
-            // if the project file version is newer than the DalreVia version, production cannot be continued
-            if (CurrentDalreViaTableVersion < DalreViaTableVersion)
-                throw new ArgumentException("Diese DalreVia-Version muss aktualisiert werden, um dieses Projekt öffnen zu können!");
-
-            // Any file older than the current format goes through the 104 conversion below. Tables
-            // that receive needsFix are also constructed with it, so their base class knows the
-            // schema is old.
-            var needsFix = DalreViaTableVersion < CurrentDalreViaTableVersion;
-
-            evaluationTable = new EvaluationTable(sqliteConnection, create, project, needsFix);
-            evaluatorTable = new EvaluatorTable(sqliteConnection, create);
-            filterTable = new FilterTable(sqliteConnection, create);
-            resultTable = new ResultTable(sqliteConnection, create, needsFix);
-            filteredDocumentCacheTable = new FilteredDocumentCacheTable(sqliteConnection, create, needsFix);
-            evaluationCacheTable = new EvaluationCacheTable(sqliteConnection, create);
-            groupDocumentTable = new GroupDocumentTable(sqliteConnection, create);
-            documentTable = new DocumentTable(sqliteConnection, create, needsFix);
-            logTable = new LogTable(sqliteConnection, create);
-
-            // Files older than 102 get the viewer-parameters table created even when an existing
-            // file is opened. Their version is then raised to the current one. needsFix was
-            // already computed from the old version, so the 104 conversion still runs for these
-            // files.
-            if (DalreViaTableVersion < 102)
+            try
             {
-                viewerParametersTable = new ViewerParametersTable(sqliteConnection, true);
-                metaTable.InsertOrUpdateMetaData("version", Project.DalreViaProjectCurrentVersion);
+                // The meta table must come first, because its stored version decides whether the other
+                // tables need fixing.
+                metaTable = new MetaTable(sqliteConnection, create);
+
+                // DalreVia project table version
+                var DalreViaTableVersion = metaTable.GetProjectDbVersion();
+
+                // DalreVia current table version
+                int.TryParse(Project.DalreViaProjectCurrentVersion.Replace(".", string.Empty), out var CurrentDalreViaTableVersion);
+
+                // if the project file version is newer than the DalreVia version, production cannot be continued
+                if (CurrentDalreViaTableVersion < DalreViaTableVersion)
+                    throw new ArgumentException("Diese DalreVia-Version muss aktualisiert werden, um dieses Projekt öffnen zu können!");
+
+                // Any file older than the current format goes through the 104 conversion below. Tables
+                // that receive needsFix are also constructed with it, so their base class knows the
+                // schema is old.
+                var needsFix = DalreViaTableVersion < CurrentDalreViaTableVersion;
+
+                evaluationTable = new EvaluationTable(sqliteConnection, create, project, needsFix);
+                evaluatorTable = new EvaluatorTable(sqliteConnection, create);
+                filterTable = new FilterTable(sqliteConnection, create);
+                resultTable = new ResultTable(sqliteConnection, create, needsFix);
+                filteredDocumentCacheTable = new FilteredDocumentCacheTable(sqliteConnection, create, needsFix);
+                evaluationCacheTable = new EvaluationCacheTable(sqliteConnection, create);
+                groupDocumentTable = new GroupDocumentTable(sqliteConnection, create);
+                documentTable = new DocumentTable(sqliteConnection, create, needsFix);
+                logTable = new LogTable(sqliteConnection, create);
+
+                // Files older than 102 get the viewer-parameters table created even when an existing
+                // file is opened. Their version is raised to the current one only once the 104
+                // conversion below has succeeded. needsFix was computed from the old version, so the
+                // 104 conversion runs for these files.
+                if (DalreViaTableVersion < 102)
+                {
+                    viewerParametersTable = new ViewerParametersTable(sqliteConnection, true);
+                }
+                else
+                {
+                    viewerParametersTable = new ViewerParametersTable(sqliteConnection, create);
+                }
+
+                // update the data structure of an older project if necessary
+                if (needsFix)
+                {
+                    if (!ConvertTo104DataStructure(processController))
+                        throw new Exception(Resources.ProjectTables_Could_not_convert_old_project_file_format_);
+
+                    // Marks the converted project as changed so it is saved after the upgrade.
+                    project.NeedsSaving = true;
+                }
             }
-            else
+            catch
             {
-                viewerParametersTable = new ViewerParametersTable(sqliteConnection, create);
-            }
-
-            // update the data structure of an older project if necessary
-            if (needsFix)
-            {
-                if (!ConvertTo104DataStructure(processController))
-                    throw new Exception(Resources.ProjectTables_Could_not_convert_old_project_file_format_);
-
-                // Marks the converted project as changed so it is saved after the upgrade.
-                project.NeedsSaving = true;
+                Close();
+                throw;
             }
         }
 
