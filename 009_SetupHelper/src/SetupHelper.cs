@@ -124,9 +124,12 @@ namespace SetupHelper {
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
 
-            // Waits at most 10 seconds; a slower R CMD keeps running while the next command
-            // starts, so a removal or install may overlap the following one.
-            _ = process.WaitForExit(10000);
+            // Waits until R CMD has finished, so removals and installs never overlap.
+            process.WaitForExit();
+            if (process.ExitCode != 0 && argument.TrimStart().StartsWith("INSTALL")) {
+                installWithError = true;
+                errorMessage = "Rcmd" + argument + " endete mit Code " + process.ExitCode;
+            }
         }
 
         private static void InstallRServe(string templateFolder) {
@@ -210,8 +213,8 @@ namespace SetupHelper {
         /// flags while Main is still issuing commands.
         /// </summary>
         private static void DataReceived(object sender, DataReceivedEventArgs e) {
-            // Only output containing this German phrase counts as failure; exit codes are not
-            // checked, so other failures go unreported.
+            // Output containing this German phrase counts as failure; install exit codes are
+            // checked separately in ExecuteCommand.
             if (e.Data != null && e.Data.Contains("keine ausreichenden Rechte")) {
                 errorMessage = "Keine ausreichenden Rechte!";
                 installWithError = true;
