@@ -1417,7 +1417,7 @@ namespace TermDocumentMatrixEvaluator
                 worksheet.Cells[currentRow, column++].Value = informationGainTf;
 
                 // Entropie einzeln (df) M
-                var entropySingleDf = -((double)df / nDokumente) * Math.Log((double)df / nDokumente, 2) - ((double)(nDokumente - df) / nDokumente) * Math.Log((double)(nDokumente - df) / nDokumente, 2);
+                var entropySingleDf = df == nDokumente ? 0 : -((double)df / nDokumente) * Math.Log((double)df / nDokumente, 2) - ((double)(nDokumente - df) / nDokumente) * Math.Log((double)(nDokumente - df) / nDokumente, 2);
 
                 worksheet.Cells[currentRow, column++].Value = entropySingleDf;
 
