@@ -148,17 +148,17 @@ namespace TermDocumentMatrixEvaluator
                             {
                                 if (ignoreCase)
                                 {
-                                    // The term is inserted unescaped between word-boundary
+                                    // The term is inserted literally between word-boundary
                                     // anchors, so "cat" matches "black cat food" but not
                                     // "category".
-                                    if (System.Text.RegularExpressions.Regex.IsMatch(entry.Key, "\\b" + blackOrWhitelistTerm + "\\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                                    if (System.Text.RegularExpressions.Regex.IsMatch(entry.Key, "\\b" + System.Text.RegularExpressions.Regex.Escape(blackOrWhitelistTerm) + "\\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
                                     {
                                         blackListedTermFound = true;
                                     }
                                 }
                                 else
                                 {
-                                    if (System.Text.RegularExpressions.Regex.IsMatch(entry.Key, "\\b" + blackOrWhitelistTerm+ "\\b"))
+                                    if (System.Text.RegularExpressions.Regex.IsMatch(entry.Key, "\\b" + System.Text.RegularExpressions.Regex.Escape(blackOrWhitelistTerm) + "\\b"))
                                     {
                                         blackListedTermFound = true;
                                     }
@@ -182,7 +182,7 @@ namespace TermDocumentMatrixEvaluator
                             {
                                 if (ignoreCase)
                                 {
-                                    if (System.Text.RegularExpressions.Regex.IsMatch(entry.Key, "\\b" + blackOrWhitelistTerm + "\\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                                    if (System.Text.RegularExpressions.Regex.IsMatch(entry.Key, "\\b" + System.Text.RegularExpressions.Regex.Escape(blackOrWhitelistTerm) + "\\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
                                     {
                                         whitelistfTermFound = true;
                                         break;
@@ -190,7 +190,7 @@ namespace TermDocumentMatrixEvaluator
                                 }
                                 else
                                 {
-                                    if (System.Text.RegularExpressions.Regex.IsMatch(entry.Key, "\\b" + blackOrWhitelistTerm + "\\b"))
+                                    if (System.Text.RegularExpressions.Regex.IsMatch(entry.Key, "\\b" + System.Text.RegularExpressions.Regex.Escape(blackOrWhitelistTerm) + "\\b"))
                                     {
                                         whitelistfTermFound = true;
                                         break;
