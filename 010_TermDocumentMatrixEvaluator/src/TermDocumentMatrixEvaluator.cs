@@ -228,6 +228,7 @@ namespace TermDocumentMatrixEvaluator
                         // content.
                         using (XmlReader xmlReader = new XmlTextReader(reader) { DtdProcessing = DtdProcessing.Prohibit })
                         {
+                            newConfigurationValues.Clear();
                             // Elements with older names are routed to OnUnknownElement, which
                             // queues their values for UpdateConfiguration.
                             var @events = new XmlDeserializationEvents { OnUnknownElement = OnUnknownElement };
@@ -327,9 +328,9 @@ namespace TermDocumentMatrixEvaluator
                     {
                         try
                         {
-                            // Dictionary.Add throws on a duplicate key. Because
-                            // newConfigurationValues is never cleared, a second load containing
-                            // this element also ends in the CancelException below.
+                            // Dictionary.Add throws on a duplicate key. newConfigurationValues is
+                            // cleared at the start of each load, so only a repeat within one
+                            // load ends in the CancelException below.
                             newConfigurationValues.Add("MinTermFrequency", int.Parse(xmlElementEventArgs.Element.InnerText));
                         }
                         catch (Exception)
