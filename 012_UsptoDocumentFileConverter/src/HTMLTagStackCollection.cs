@@ -141,6 +141,10 @@ namespace UsptoDocumentFileConverter
                 {
                     Pop();
                 }
+                if (Count > 0)
+                {
+                    Pop();
+                }
             }
 
         }
