@@ -209,6 +209,7 @@ namespace UsptoDocumentFileConverter
                             switch (state)
                             {
                                 case HTMLTextSection.Unknown:
+                                case HTMLTextSection.PostGarbage:
                                 case HTMLTextSection.Title:
                                 case HTMLTextSection.PriorPublicationData:
                                 case HTMLTextSection.ForeignApplicationPriorityData:
