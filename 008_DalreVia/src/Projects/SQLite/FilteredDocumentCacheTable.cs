@@ -170,7 +170,7 @@ namespace DalreVia.Projects.SQLite
             {
                 try
                 {
-                    SQLiteTransaction transaction = cloned.BeginTransaction();
+                    SQLiteTransaction transaction = cloned.BeginTransaction(IsolationLevel.ReadCommitted);
                     try
                     {
                         foreach (IReadOnlyDocument doc in documents)
