@@ -136,6 +136,9 @@ namespace Tests
             var chapter = document.Content.Chapters.Single();
             Assert.Equal("BACKGROUND OF THE INVENTION", chapter.Title);
             Assert.Equal("\n\nWidgets are known.\n\nThey hold things.", chapter.Content);
+            // A second rule after the description is trailer markup as well.
+            var twoRules = Convert(UsptoFileTypeId, Page(PageName, "<hr>\n</body>", "<hr>\n<hr>\n</body>"));
+            Assert.Equal(chapter.Content, twoRules.Content.Chapters.Single().Content);
         }
 
         [Theory]

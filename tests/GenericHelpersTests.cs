@@ -96,6 +96,7 @@ class P { static void Main() {
     [InlineData(TextFilterListEditor.ListType.Text, TextFilterListEditor.FilterListOptions.WordBoundaries, "the", "The theme of the day", " theme of day", true)]
     [InlineData(TextFilterListEditor.ListType.Text, TextFilterListEditor.FilterListOptions.CaseSensitive, "the", "The theme of the day", "The me of day", true)]
     [InlineData(TextFilterListEditor.ListType.Regex, TextFilterListEditor.FilterListOptions.WordBoundaries | TextFilterListEditor.FilterListOptions.HyphenIsNoWordBoundary, "word", "a word-list and a word", "a word-list and a ", true)]
+    [InlineData(TextFilterListEditor.ListType.Regex, TextFilterListEditor.FilterListOptions.WordBoundaries, "bolt|nut|mm", "a bolt and a walnut of 12 mm", "a and a walnut of 12 ", true)]
     [InlineData(TextFilterListEditor.ListType.Regex, TextFilterListEditor.FilterListOptions.None, "\\d+ ?mm", "bolt of 12 mm length", "bolt of length", true)]
     [InlineData(TextFilterListEditor.ListType.Text, TextFilterListEditor.FilterListOptions.WordBoundaries, "nut", "bolt of 12 mm length", "bolt of 12 mm length", false)]
     public void TextFilterFiltersAText(TextFilterListEditor.ListType type, TextFilterListEditor.FilterListOptions options, string entry, string text, string expected, bool expectedMatch)
