@@ -19,7 +19,7 @@ namespace Tests
     }
 
     /// <summary>
-    /// The text (011) and USPTO (012) converters as the program scans and calls them. The USPTO
+    /// The text and USPTO converters as the program scans and calls them. The USPTO
     /// page's dates are parsed in the current culture, so these tests run alone in the invariant
     /// culture, threads started by the program included.
     /// </summary>

@@ -17,7 +17,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The filters of 002 and 004 as the program runs them: found by scanning the program folder,
+    /// The filters of BasicFilters and DocumentWriterFilter as the program runs them: found by scanning the program folder,
     /// stored with their parameters in an evaluation of a project file, and applied by the
     /// evaluation's filter list to the documents of both groups.
     /// </summary>

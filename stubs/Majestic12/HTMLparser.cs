@@ -1,5 +1,5 @@
 // Small stand-in for the Majestic12 HTML chunk parser, which no package registry serves.
-// Own code written from its only caller (012 UsptoDocumentBuilder): it holds just the members
+// Own code written from its only caller (UsptoDocumentBuilder): it holds just the members
 // that caller uses and splits an HTML file into a flat stream of chunks (open tag, close tag,
 // text, comment, script); it builds no tree, closes no tags by itself and checks no nesting.
 using System;

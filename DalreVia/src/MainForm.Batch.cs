@@ -22,7 +22,7 @@ namespace DalreVia
 	/// </summary>
 	partial class MainForm
 	{
-		// 008 has no resource for this key of the option dictionary.
+		// The program has no resource for this key of the option dictionary.
 		const string ExportOption = "Export";
 		static readonly Guid CsvExportTypeId = new Guid("26332522-7735-4766-82DD-8A8DA5B43E43");
 
