@@ -352,8 +352,8 @@ namespace DalreVia.Projects.SQLite
         /// </summary>
         private bool UpdateTableVersion104(IProcessController processController, ref Dictionary<string, int> documentDictionary)
         {
-            string takes_longer = Properties.Resources.FilteredDocumentCacheTable_Converting_old_project_file_format__convert_document_cache_;
-            processController.Progress.Report(0, takes_longer);
+            string progressText = Properties.Resources.FilteredDocumentCacheTable_Converting_old_project_file_format__convert_document_cache_;
+            processController.Progress.Report(0, progressText);
 
             int cnt = 0;
 
@@ -363,9 +363,9 @@ namespace DalreVia.Projects.SQLite
                 {
                     // Fails if a temp table left by an earlier failed run still exists, which
                     // sends the method to its false return.
-                    using (SQLiteCommand dropCommand = new SQLiteCommand("CREATE TABLE [" + TableName + "_temp] ([evaluation_guid] VARCHAR, [document_guid] VARCHAR, [title] VARCHAR, [meta] VARCHAR, [content] VARCHAR, [document_id] INTEGER);", clonedConnection))
+                    using (SQLiteCommand createCommand = new SQLiteCommand("CREATE TABLE [" + TableName + "_temp] ([evaluation_guid] VARCHAR, [document_guid] VARCHAR, [title] VARCHAR, [meta] VARCHAR, [content] VARCHAR, [document_id] INTEGER);", clonedConnection))
                     {
-                        dropCommand.ExecuteNonQuery();
+                        createCommand.ExecuteNonQuery();
                     }
 
                     List<Tuple<string, string, string, string, string>> dataTuples = new List<Tuple<string, string, string, string, string>>();
@@ -399,7 +399,7 @@ namespace DalreVia.Projects.SQLite
                                 if (curr > prev && curr < 100)
                                 {
                                     prev = curr;
-                                    processController.Progress.Report(cnt * 100 / documentDictionary.Count, takes_longer);
+                                    processController.Progress.Report(cnt * 100 / documentDictionary.Count, progressText);
                                 }
                                 // Flushes in batches of just over 10000 rows, which keeps the
                                 // tuple list from holding the whole table in memory.

@@ -28,13 +28,13 @@ namespace DalreVia.Projects.SQLite
         /// </summary>
         private static readonly char[] splitResultChars = ";".ToCharArray();
 
-        public ResultTable(SQLiteConnection connection, bool createTableName, bool needsFix)
+        public ResultTable(SQLiteConnection connection, bool createTable, bool needsFix)
             : base(connection, "results", new[] {
             new DatabaseTableField("evaluation_id", "INTEGER"),
             new DatabaseTableField("document1_id", "INTEGER"),
             new DatabaseTableField("document2_id", "INTEGER"),
             new DatabaseTableField("score", "FLOAT") },
-            createTableName, needsFix)
+            createTable, needsFix)
         {
         }
 
@@ -342,7 +342,7 @@ namespace DalreVia.Projects.SQLite
         /// </summary>
         private bool UpdateTableVersion104(IProcessController processController, ref Dictionary<string, int> evaluationDictionary, ref Dictionary<string, int> documentDictionary)
         {
-            long deleteCounter = 0;
+            long rowCounter = 0;
             string text = Resources.ResultTable_Converting_old_project_file_format_;
             processController.Progress.Report(0, text);
 
@@ -379,7 +379,7 @@ namespace DalreVia.Projects.SQLite
                         // limits how many rows are held in memory at once.
                         while (reader.HasRows && !reader.IsClosed && reader.Read())
                         {
-                            ++deleteCounter;
+                            ++rowCounter;
                             string evaluationGuid = reader.GetString(0);
                             string doc1Guid = reader.GetString(1);
                             string doc2Guid = reader.GetString(2);
@@ -403,11 +403,11 @@ namespace DalreVia.Projects.SQLite
                             data.Add(new Tuple<string, string, string, float>(evaluationGuid, doc1Guid, doc2Guid, score));
                             // Example: after 2500 of 10000 rows this is 25. Reports are sent only
                             // when the percentage rises and stay below 100.
-                            var currentPercentage = (int)((deleteCounter * 100) / resultCount);
+                            var currentPercentage = (int)((rowCounter * 100) / resultCount);
                             if (currentPercentage > lastPercentage && currentPercentage < 100)
                             {
                                 lastPercentage = currentPercentage;
-                                processController.Progress.Report((int)((deleteCounter * 100) / resultCount), text);
+                                processController.Progress.Report((int)((rowCounter * 100) / resultCount), text);
                             }
 
                             if (data.Count > 10000)

@@ -145,20 +145,20 @@ namespace DalreVia.Projects.SQLite
                 // The same prepared command is reused for every row, with only the parameter
                 // values changing. INSERT OR REPLACE overwrites the existing row that has the same
                 // guid, so only the new id is added to it.
-                using var updateProjectFilenameCommand2 = new SQLiteCommand("INSERT OR REPLACE INTO [" + TableName + "] ([guid], [title], [id]) VALUES (@guid, @title, @id);", eTableConnection);
-                updateProjectFilenameCommand2.Parameters.Add("@guid", DbType.String);
-                updateProjectFilenameCommand2.Parameters.Add("@title", DbType.String);
-                updateProjectFilenameCommand2.Parameters.Add("@id", DbType.Int32);
+                using var updateCommand = new SQLiteCommand("INSERT OR REPLACE INTO [" + TableName + "] ([guid], [title], [id]) VALUES (@guid, @title, @id);", eTableConnection);
+                updateCommand.Parameters.Add("@guid", DbType.String);
+                updateCommand.Parameters.Add("@title", DbType.String);
+                updateCommand.Parameters.Add("@id", DbType.Int32);
 
                 foreach (var (strGuid, strTitle) in propertyTableInfo)
                 {
                     // Extend the evaluation dictionary
                     evaluationDictionary.Add(strGuid, nextEvaluationId);
 
-                    updateProjectFilenameCommand2.Parameters["@guid"].Value = strGuid;
-                    updateProjectFilenameCommand2.Parameters["@title"].Value = strTitle;
-                    updateProjectFilenameCommand2.Parameters["@id"].Value = nextEvaluationId++;
-                    updateProjectFilenameCommand2.ExecuteNonQuery();
+                    updateCommand.Parameters["@guid"].Value = strGuid;
+                    updateCommand.Parameters["@title"].Value = strTitle;
+                    updateCommand.Parameters["@id"].Value = nextEvaluationId++;
+                    updateCommand.ExecuteNonQuery();
                 }
 
             }
@@ -622,10 +622,10 @@ namespace DalreVia.Projects.SQLite
 
                 // VACUUM runs on a separate clone of the connection once all the rows have been
                 // rewritten. It rebuilds the database file after the bulk rewrite.
-                using (var sqliteConnection0 = (SQLiteConnection)sqliteConnection.Clone())
+                using (var vacuumConnection = (SQLiteConnection)sqliteConnection.Clone())
                 {
-                    using var command0 = new SQLiteCommand("Vacuum;", sqliteConnection0);
-                    command0.ExecuteNonQuery();
+                    using var vacuumCommand = new SQLiteCommand("Vacuum;", vacuumConnection);
+                    vacuumCommand.ExecuteNonQuery();
                 }
 
                 // The version is written only after every step has succeeded. If any step returns
