@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
@@ -59,19 +58,16 @@ namespace DalreVia.Gui {
           UpdateStatus();
           return;
         }
-        var stopwatch = Stopwatch.StartNew();
         pg1ListBox.DisplayMember = "Title";
         // The project must have at least two document groups. Index 0 feeds the left list box and
         // index 1 the right one.
         pg1ListBox.DataSource = project.DocumentGroups[0];
-        stopwatch = Stopwatch.StartNew();
         pg2ListBox.DisplayMember = "Title";
         pg2ListBox.DataSource = project.DocumentGroups[1];
 
         foreach (var documentList in project.DocumentGroups) {
           documentList.PropertyChanged += Documents_Changed;
         }
-        stopwatch = Stopwatch.StartNew();
         evaluatorsListBox.DataSource = project.Evaluations;
         evaluatorsListBox.DisplayMember = "Title";
         // This also starts the timer that brings the button states and title up to date.

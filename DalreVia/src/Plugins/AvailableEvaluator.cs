@@ -49,7 +49,7 @@ namespace DalreVia.Plugins
             var compared = 0;
             // For symmetric results the total counts unordered pairs. Example: groups of 4 and 4
             // give diff 0, so 4*5/2 = 10. Groups of 5 and 2 give 5*6/2 - 3*4/2 = 15 - 6 = 9.
-            if (((ResultCache)(object)results).ResultBuilder.IsSymmetric) {
+            if (((ResultCache)results).ResultBuilder.IsSymmetric) {
                 var count1 = Count(documentGroups[0]);
                 var count2 = Count(documentGroups[1]);
                 var max = Math.Max(count1, count2);

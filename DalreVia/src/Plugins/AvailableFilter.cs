@@ -38,8 +38,7 @@ namespace DalreVia.Plugins
                 return;
             }
             for (var i = 0; i < value.Length; i++) {
-                var v0 = value[i];
-                value[i] = instance.Filter(v0, documentTitle);
+                value[i] = instance.Filter(value[i], documentTitle);
             }
         }
 
@@ -85,21 +84,20 @@ namespace DalreVia.Plugins
                 if (document.Meta != null && document.Meta.Values != null) {
                     // The keys are copied to a list first because the dictionary is changed during
                     // the loop.
-                    foreach (var k0 in document.Meta.Values.Keys.ToList()) {
-                        var v1 = Filter(filter, document.Meta.Values[k0], document.Title);
+                    foreach (var key in document.Meta.Values.Keys.ToList()) {
+                        var filtered = Filter(filter, document.Meta.Values[key], document.Title);
                         // A filter that returns null removes that metadata entry.
-                        if (v1 == null) {
-                            document.Meta.Values.Remove(k0);
+                        if (filtered == null) {
+                            document.Meta.Values.Remove(key);
                         }
                         else {
-                            document.Meta.Values[k0] = v1;
+                            document.Meta.Values[key] = filtered;
                         }
                     }
                 }
                 if (document.Meta != null && document.Meta.ListValues != null) {
-                    foreach (var k0 in document.Meta.ListValues.Keys.ToList()) {
-                        var v1 = document.Meta.ListValues[k0];
-                        Filter(filter, v1, document.Title);
+                    foreach (var key in document.Meta.ListValues.Keys.ToList()) {
+                        Filter(filter, document.Meta.ListValues[key], document.Title);
                     }
                 }
                 if (document.Content != null && document.Content.Chapters != null &&

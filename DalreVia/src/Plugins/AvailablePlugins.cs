@@ -84,7 +84,7 @@ namespace DalreVia.Plugins
                         Type = type
                     };
                     // Access property to check it
-                    var t0 = newPlugin.Title;
+                    _ = newPlugin.Title;
                     Add(newPlugin);
                 }
             }

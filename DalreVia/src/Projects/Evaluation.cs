@@ -331,8 +331,7 @@ namespace DalreVia.Projects
 				else
 				{
 					controller.Log.Write(DalreVia.Properties.Resources.Evaluation_No_filters_selected_);
-					IEnumerable<IReadOnlyDocument>[] array = Project.DocumentGroups;
-					documentGroups = array;
+					documentGroups = Project.DocumentGroups;
 					currentController = new ProxyProcessController(controller, controller.Log, new ProxyProgressIndicator(controller.Progress, 0, 100, unboundedIndicator));
 				}
 				EvaluatorStorage.Evaluate(currentController, unboundedIndicator, project, documentGroups, resultCache, evalCache);
