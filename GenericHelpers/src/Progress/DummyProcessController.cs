@@ -61,10 +61,10 @@ namespace GenericHelpers.Progress
 
         public void WayPointFinish(string caption)
         {
-            var startWay = string.Format(Properties.Resources.DummyProcessController_Completed___X_, caption);
-            Log.Write(startWay);
+            var finishWay = string.Format(Properties.Resources.DummyProcessController_Completed___X_, caption);
+            Log.Write(finishWay);
             // Finishing always reports 100, whatever the last reported value was.
-            Progress.Report(100, startWay);
+            Progress.Report(100, finishWay);
         }
     }
 }

@@ -52,11 +52,11 @@ namespace GenericHelpers.Progress
 
         public void WayPointFinish(string caption)
         {
-            var startWay = string.Format(Properties.Resources.DummyProcessController_Completed___X_, caption);
-            Log.Write(startWay);
+            var finishWay = string.Format(Properties.Resources.DummyProcessController_Completed___X_, caption);
+            Log.Write(finishWay);
             // Reports 100 on the proxy's indicator; through a ProxyProgressIndicator this ends at
             // start plus width, not the parent's 100.
-            Progress.Report(100, startWay);
+            Progress.Report(100, finishWay);
         }
     }
 }

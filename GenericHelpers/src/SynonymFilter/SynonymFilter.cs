@@ -459,7 +459,7 @@ namespace GenericHelpers.SynonymFilter
 
                     var lenPattern = pattern.Length;
                     var idxPattern = original.IndexOf(pattern, comparisonType);
-                    // Number of character git in initial sequence that haven't been copied to the result yet. 
+                    // Number of characters in initial sequence that haven't been copied to the result yet. 
                     var previousMatchIdx = 0;
                     // The initial capacity is the input length capped at 4096, and the builder
                     // grows past it as needed.
@@ -531,7 +531,7 @@ namespace GenericHelpers.SynonymFilter
 
                     var lenPattern = pattern.Length;
                     var idxPattern = original.IndexOf(pattern, comparisonType);
-                    // Number of character git in initial sequence that haven't been copied to the result yet. 
+                    // Number of characters in initial sequence that haven't been copied to the result yet. 
                     var previousMatchIdx = 0;
                     var result = new StringBuilder(stringBuilderInitialSize < 0 ? Math.Min(4096, original.Length) : stringBuilderInitialSize);
 

@@ -548,8 +548,6 @@ namespace GenericHelpers.TextFilter
                 return 0;
             }
 
-            int recordCount = 0;
-
             string resultFileName = GetNextSequentialFileName(this.textFilterConfig.DebugDirectory, documentTitle,
                 this.textFilterConfig.DebugOutputTitleFirst, ".rtf");
 
@@ -567,7 +565,7 @@ namespace GenericHelpers.TextFilter
                 this.debugRichTextBox = new RichTextBox();
             }
             
-            return recordCount;
+            return 0;
         }
 
         /// <summary>
