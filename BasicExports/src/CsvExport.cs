@@ -267,7 +267,7 @@ namespace BasicExports
                 processController.Progress.Start();
                 processController.Progress.Report(CsvExport_Creating_the_CSV_File);
 
-                var progress = csvExportGroup1EnumerableSortedByKey.Count();
+                var rowCount = csvExportGroup1EnumerableSortedByKey.Count();
 
                 exportLine.Clear();
                 // "0" fills the top-left corner cell above the row titles.
@@ -308,7 +308,7 @@ namespace BasicExports
                     progressCounter++;
 
                     // This reports whole percent of rows done, e.g. row 3 of 12 reports 25.
-                    processController.Progress.Report((int)((float)progressCounter / progress * 100.0));
+                    processController.Progress.Report((int)((float)progressCounter / rowCount * 100.0));
 
                     exportLine.Clear();
                     exportLine.Add(keyValuePairGroup1.Value.Title);

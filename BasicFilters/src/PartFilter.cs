@@ -655,7 +655,7 @@ namespace BasicFilters
         /// </summary>
         private static bool InStopWordList(string item, ref List<string> wordlist, MatchMethod filterMethod)
         {
-            string[] tagetWords = item.Trim().Split(" ".ToCharArray());
+            string[] targetWords = item.Trim().Split(" ".ToCharArray());
 
             if (filterMethod == MatchMethod.RegEx)
             {
@@ -664,7 +664,7 @@ namespace BasicFilters
                     // The regex is rebuilt per pattern on each call; a pattern that is not a valid
                     // expression throws here.
                     Regex regex = new Regex(s, RegexOptions.IgnoreCase);
-                    foreach (string target in tagetWords)
+                    foreach (string target in targetWords)
                     {
                         if (regex.IsMatch(target))
                         {
@@ -678,7 +678,7 @@ namespace BasicFilters
             // SimpleMatch
             if (filterMethod == MatchMethod.SimpleMatch)
             {
-                foreach (string target in tagetWords)
+                foreach (string target in targetWords)
                 {
                     if (wordlist.Contains(target))
                     {
@@ -737,8 +737,7 @@ namespace BasicFilters
                 {
                     case KeepPartNames.Shortest:
                         // Empty result counts as unset, so the first candidate always wins; ties
-                        // keep the earlier name, e.g. "lever" over "arm" is kept for Shortest
-                        // since lengths 5 and 3 make "arm" win only by being shorter.
+                        // keep the earlier name, e.g. "lever" then "arm" gives "arm" for Shortest.
                         if (result.Length > localResult.Trim().Length || string.IsNullOrEmpty(result))
                         {
                             result = localResult.Trim();

@@ -386,10 +386,8 @@ namespace BasicFilters
             try
             {
                 logLines = new List<string>();
-                int counter = 0;
                 foreach (var word in inputList)
                 {
-                    counter++;
                     if (!output.Contains(word))
                     {
                         output.Add(word);
@@ -400,12 +398,12 @@ namespace BasicFilters
                     }
                 }
             }
-            catch (Exception z)
+            catch (Exception ex)
             {
                 throw new Exception(
                     string.Format(
                         Resources.PartFilterConfigForm_Error_processing_the_word_list__Message___X_, 
-                        z.Message));
+                        ex.Message));
             }
 
             return output;

@@ -150,8 +150,7 @@ namespace BasicFilters {
 				// The current configuration, possibly null, is handed to the form; it is only
 				// replaced when the dialog closes with OK.
 				sarFilterConfigForm.Config = searchAndReplaceFilterConfiguration;
-				DialogResult dialogResult = sarFilterConfigForm.ShowDialog();
-				if ( dialogResult != DialogResult.OK ) {
+				if ( sarFilterConfigForm.ShowDialog() != DialogResult.OK ) {
 					return false;
 				}
 				searchAndReplaceFilterConfiguration = sarFilterConfigForm.Config;
@@ -244,8 +243,7 @@ namespace BasicFilters {
 			}
 
 			for ( int i = 0 ; i < value.Length ; i++ ) {
-				string element = value[i];
-				value[i] = Filter( element, ref debugOutput );
+				value[i] = Filter( value[i], ref debugOutput );
 			}
 
 		}
@@ -275,14 +273,14 @@ namespace BasicFilters {
 				
 				// The replacement list is keyed by the old term, so each distinct term appears
 				// once in the log, sorted by key.
-				SortedList<string, string> replacemenetList = new SortedList<string, string>();
+				SortedList<string, string> replacementList = new SortedList<string, string>();
 				filteredValue = synonymFilter.Replace( value, MySynonymFilterModality, true,
-					ref replacemenetList );
+					ref replacementList );
 
 				// Runs of spaces are collapsed only when at least one replacement happened, so
 				// untouched text keeps its original spacing. Replacing a term with nothing can
 				// leave double spaces, which this removes.
-				if ( replacemenetList.Count > 0 ) {
+				if ( replacementList.Count > 0 ) {
 
 					// normalize spacing in the result
 					filteredValue = Regex.Replace( filteredValue, "[ ]+", " " );
@@ -290,7 +288,7 @@ namespace BasicFilters {
 					debugOutput.Add( Resources.SearchAndReplaceFilter_The_following_terms_have_been_replaced_in_this_text_block_ );
 
 					// add replacement list
-					foreach ( KeyValuePair<string, string> entry in replacemenetList ) {
+					foreach ( KeyValuePair<string, string> entry in replacementList ) {
 						debugOutput.Add(
 							string.Format(
 								Resources.SearchAndReplaceFilter___X___becomes___Y__,
@@ -354,7 +352,7 @@ namespace BasicFilters {
 
 		private void WriteDebugInfo( string documentTitle, IEnumerable<string> info ) {
 
-			string nextCounter = GetNextSequentialFileName(
+			string fileName = GetNextSequentialFileName(
 				searchAndReplaceFilterConfiguration.DebugDirectory,
 				documentTitle,
 				searchAndReplaceFilterConfiguration.TitleFirst
@@ -363,7 +361,7 @@ namespace BasicFilters {
 			// write info to file
 			try {
 
-				using ( StreamWriter logFile = new StreamWriter( nextCounter ) ) {
+				using ( StreamWriter logFile = new StreamWriter( fileName ) ) {
 
 					// The sequence is materialized once so checking for entries and writing them
 					// do not enumerate it twice.
@@ -397,35 +395,35 @@ namespace BasicFilters {
 
 			int counter = 1;
 
-			string nextCounter;
+			string fileName;
 
 			// generate complete file name
 			if ( titleFirst ) {
-				nextCounter = baseDirectory + "\\" + documentTitle + "_" + dateString + "-" +
+				fileName = baseDirectory + "\\" + documentTitle + "_" + dateString + "-" +
 				              $"{counter:D6}" + ".txt";
 			} else {
-				nextCounter = baseDirectory + "\\" + dateString + "_" + documentTitle + "-" +
+				fileName = baseDirectory + "\\" + dateString + "_" + documentTitle + "-" +
 				              $"{counter:D6}" + ".txt";
 			}
 
 			// test existence until we have a new file name
-			while ( File.Exists( nextCounter ) ) {
+			while ( File.Exists( fileName ) ) {
 
 				counter++;
 				string stringCounter = $"{counter:D6}";
 
 				// generate complete file name
 				if ( titleFirst ) {
-					nextCounter = baseDirectory + "\\" + documentTitle + "_" + dateString + "-" +
+					fileName = baseDirectory + "\\" + documentTitle + "_" + dateString + "-" +
 					              stringCounter + ".txt";
 				} else {
-					nextCounter = baseDirectory + "\\" + dateString + "_" + documentTitle + "-" +
+					fileName = baseDirectory + "\\" + dateString + "_" + documentTitle + "-" +
 					              stringCounter + ".txt";
 				}
 
 			}
 
-			return nextCounter;
+			return fileName;
 
 		}
 

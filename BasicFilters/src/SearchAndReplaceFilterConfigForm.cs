@@ -201,16 +201,16 @@ namespace BasicFilters
 
         private void ButtonEditFilterListClick(object sender, EventArgs e)
         {
-            GenericHelpers.ListEditor.ListEditor hmb;
+            GenericHelpers.ListEditor.ListEditor editor;
             // A non-empty validated list holds the last rejected attempt, so the editor reopens
             // with it instead of the saved list.
             if (validatedFilterList.Count > 0)
             {
-                hmb = new GenericHelpers.ListEditor.ListEditor(validatedFilterList, Properties.Resources.SearchAndReplaceFilterConfigForm_Search___Replace_Filter_List);
+                editor = new GenericHelpers.ListEditor.ListEditor(validatedFilterList, Properties.Resources.SearchAndReplaceFilterConfigForm_Search___Replace_Filter_List);
             }
             else
             {
-                hmb = new GenericHelpers.ListEditor.ListEditor(filterList, Properties.Resources.SearchAndReplaceFilterConfigForm_Search___Replace_Filter_List);
+                editor = new GenericHelpers.ListEditor.ListEditor(filterList, Properties.Resources.SearchAndReplaceFilterConfigForm_Search___Replace_Filter_List);
             }
 
             // reset validated filter list
@@ -221,14 +221,14 @@ namespace BasicFilters
             do
             {
                 // open form
-                if (hmb.ShowDialog() == DialogResult.Cancel)
+                if (editor.ShowDialog() == DialogResult.Cancel)
                 {
                     // Clearing here makes the next edit start from the saved filter list again.
                     validatedFilterList.Clear();
                     return;
                 }
 
-                validatedFilterList = ValidateFilterList(hmb.FilterListItems, ref logList, EnableWordKillerFeature);
+                validatedFilterList = ValidateFilterList(editor.FilterListItems, ref logList, EnableWordKillerFeature);
 
                 if (logList.Count > 0)
                 {
