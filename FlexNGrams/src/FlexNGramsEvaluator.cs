@@ -258,9 +258,7 @@ namespace FlexNGrams
 
         private static bool CheckGlobalConfig(bool showMessageBox)
         {
-            var result = true;
-
-            return result;
+            return true;
 
         }
 
@@ -450,7 +448,7 @@ namespace FlexNGrams
                     var documentA = DocumentGroups[0].ElementAt(y);
 
                 
-                    foreach (var documentb in DocumentGroups[1])
+                    foreach (var documentB in DocumentGroups[1])
                     {
                         documentIdy++;
                         // In diagonal mode, only the document at the same 1-based position in
@@ -468,9 +466,8 @@ namespace FlexNGrams
                         Interlocked.Increment(ref documentIdx);
                         // A pair that already has a result is skipped, and it still counts toward
                         // progress.
-                        if (Results.Contains(documentA, documentb))
+                        if (Results.Contains(documentA, documentB))
                             continue;
-                        var documentB = documentb;
                         lock (lockObject)
                         {
                             // Guards the progress report so that a percentage above 100 is never
@@ -544,7 +541,7 @@ namespace FlexNGrams
 
             // The progress step is 1% of the documents. When there are fewer than 100 documents,
             // it is 0 and every document triggers an update.
-            var updateMarker = (int)(allDocumentsCount / 100);
+            var updateMarker = allDocumentsCount / 100;
 
             Parallel.ForEach(allDocuments, options, document =>
             {
@@ -1181,13 +1178,13 @@ namespace FlexNGrams
                 for (var t = 0; t < Evaluation.Title.Length; t++)
                 {
                     var c = Evaluation.Title[t];
-                    const string illegalCharacter = "_";
+                    const string replacementCharacter = "_";
                     foreach (var invalidCharacter in Path.GetInvalidFileNameChars())
                     {
                         if (c.Equals(invalidCharacter))
                         {
                             // Each character that is invalid in a file name is replaced by "_".
-                            c = Convert.ToChar(illegalCharacter);
+                            c = Convert.ToChar(replacementCharacter);
                         }
                     }
                     builder.Append(c);

@@ -69,7 +69,7 @@ namespace SetupHelper {
             string pathBin = Path.Combine(installationPath, "bin");
             // R versions before 2.12 keep Rcmd.exe directly in bin; from 2.12 on it sits in an
             // architecture subfolder chosen to match this process's bitness.
-            string pathCmd = Path.Combine(latestVersion < new Version(2, 12) ? pathBin : Path.Combine(pathBin, is64BitProcess ? "x64" : "i386"), "Rcmd.exe");
+            string command = Path.Combine(latestVersion < new Version(2, 12) ? pathBin : Path.Combine(pathBin, is64BitProcess ? "x64" : "i386"), "Rcmd.exe");
 
             string assemblyLocation = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             string templateFolder = Path.Combine(assemblyLocation, "R");
@@ -77,8 +77,6 @@ namespace SetupHelper {
             string veganSource = Path.Combine(templateFolder, "vegan_2.6-2.zip");
             string permuteSource = Path.Combine(templateFolder, "permute_0.9-7.zip");
             string latticeSource = Path.Combine(templateFolder, "lattice_0.20-45.zip");
-
-            string command = pathCmd;
 
             /// Removes required packages
             ExecuteCommand(command, " REMOVE Rserve");

@@ -1634,15 +1634,15 @@ namespace TermDocumentMatrixEvaluator
         
         /// <summary>
         /// Writes one mean formula per data row into the given column, over that row's document
-        /// cells B through numDokuments + 1. The loop variable counts rows, not documents.
+        /// cells B through numDokuments + 1.
         /// </summary>
         private static void AverageRowValues(int column, int lastDataRow, ExcelWorksheet worksheet, int numDokuments, string text, ExcelFunction excelFunction)
         {
             worksheet.Cells[1, column].Value = text;
 
-            for (var dokumentCounter = 0; dokumentCounter < lastDataRow; ++dokumentCounter)
+            for (var counter = 0; counter < lastDataRow; ++counter)
             {
-                var cellString = new ExcelAddress(dokumentCounter + 2, 2, dokumentCounter + 2, numDokuments + 1).Address;
+                var cellString = new ExcelAddress(counter + 2, 2, counter + 2, numDokuments + 1).Address;
                 var function = string.Empty;
 
                 switch (excelFunction)
@@ -1661,7 +1661,7 @@ namespace TermDocumentMatrixEvaluator
                         break;
                 }
 
-                worksheet.Cells[dokumentCounter + 2, column].Formula = function;
+                worksheet.Cells[counter + 2, column].Formula = function;
             }
 
             var conditionalFormatting = worksheet.ConditionalFormatting.AddThreeColorScale(new ExcelAddress(2, column, lastDataRow + 1, column));

@@ -79,9 +79,9 @@ namespace TermDocumentMatrixEvaluator
                 {
                     // Only the literal prefix is removed; titles without it pass through
                     // unchanged.
-                    string path_ = chopUsptoTitles ? entry.Key.Replace("USPTO-Dokument #", string.Empty) : entry.Key;
+                    string documentOut = chopUsptoTitles ? entry.Key.Replace("USPTO-Dokument #", string.Empty) : entry.Key;
 
-                    csvLine.Append(path_);
+                    csvLine.Append(documentOut);
                     csvLine.Append(";");
                     // Both count dictionaries must hold every reference number, otherwise the
                     // indexer throws KeyNotFoundException and the file stays partly written.

@@ -772,7 +772,7 @@ namespace TermDocumentMatrixEvaluator
                     return ValidatedEvaluationTitle;
                 }
 
-                var invalid = new StringBuilder();
+                var builder = new StringBuilder();
                 foreach (char item in Evaluation.Title)
                 {
                     var item2 = item;
@@ -784,10 +784,10 @@ namespace TermDocumentMatrixEvaluator
                         }
                     }
 
-                    invalid.Append(item2);
+                    builder.Append(item2);
                 }
 
-                ValidatedEvaluationTitle = invalid.ToString();
+                ValidatedEvaluationTitle = builder.ToString();
 
                 return ValidatedEvaluationTitle;
             }

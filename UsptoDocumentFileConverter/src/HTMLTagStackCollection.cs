@@ -32,7 +32,7 @@ namespace UsptoDocumentFileConverter
         /// </summary>
         public string PeekBlockElement()
         {
-            var inlineTags = ToArray().
+            var blockTags = ToArray().
                 Where(t => !t.Equals("a")).
                 Where(t => !t.Equals("abbr")).
                 Where(t => !t.Equals("acronym")).
@@ -70,7 +70,7 @@ namespace UsptoDocumentFileConverter
                 Where(t => !t.Equals("textarea")).
                 Where(t => !t.Equals("tt")).
                 Where(t => !t.Equals("var"));
-            foreach (var tag in inlineTags)
+            foreach (var tag in blockTags)
             {
                 return tag;
             }

@@ -868,7 +868,7 @@ namespace UsptoDocumentFileConverter
             }
 
             var separator = string.Empty;
-            var removeAmp = false;
+            var allowNl = false;
 
             // Multi-valued name fields are joined by CRLF; the name-list parsers below use '\r' as
             // the name/location boundary.
@@ -879,9 +879,9 @@ namespace UsptoDocumentFileConverter
             else if (newKey.Equals("PriorPublication"))
                 separator = "\r\n";
             else if (newKey.Equals("CorrespondenceNameAndAddress"))
-                removeAmp = true;
+                allowNl = true;
             
-            AppendKey(dict, newKey, separator, StripHtml(value, removeAmp));
+            AppendKey(dict, newKey, separator, StripHtml(value, allowNl));
         }
 
         private static void ParseDescriptionSecondStep(IEnumerable<KeyValuePair<string, StringBuilder>> content, IDocument builder)
