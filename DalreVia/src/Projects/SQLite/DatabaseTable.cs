@@ -414,27 +414,7 @@ namespace DalreVia.Projects.SQLite
         /// </summary>
         public void Add(int groupId, Plugins.Documents.IReadOnlyDocument document)
         {
-            using (var connection = (SQLiteConnection)MasterConnection.Clone())
-            {
-                try
-                {
-                    using (var command = new SQLiteCommand(
-                        "INSERT OR IGNORE INTO [" + TableName + "]"
-                        + " ([group_id], [document_guid]) VALUES (@group_id, @document_guid)",
-                        connection))
-                    {
-                        command.Parameters.Add("@group_id", DbType.Int32);
-                        command.Parameters.Add("@document_guid", DbType.String);
-                        command.Parameters["@document_guid"].Value = document.DocumentId.ToString("N");
-                        command.Parameters["@group_id"].Value = groupId;
-                        command.ExecuteNonQuery();
-                    }
-                }
-                finally
-                {
-                    connection.Close();
-                }
-            }
+            Add(groupId, new[] { document });
         }
 
         /// <summary>
@@ -772,33 +752,7 @@ namespace DalreVia.Projects.SQLite
         /// </summary>
         public void Update(Plugins.Documents.IReadOnlyDocument document)
         {
-            using (var connection = (SQLiteConnection)MasterConnection.Clone())
-            {
-                try
-                {
-                    using (var command = new SQLiteCommand(
-                        "INSERT OR REPLACE INTO [" + TableName + "]"
-                        + " ([guid], [id], [title], [meta], [content])"
-                        + " VALUES (@guid, @id, @title, @meta, @content)", connection))
-                    {
-                        command.Parameters.Add("@guid", DbType.String);
-                        command.Parameters.Add("@id", DbType.Int32);
-                        command.Parameters.Add("@title", DbType.String);
-                        command.Parameters.Add("@meta", DbType.String);
-                        command.Parameters.Add("@content", DbType.String);
-                        command.Parameters["@guid"].Value = document.DocumentId.ToString("N");
-                        command.Parameters["@id"].Value = document.DocumentIdInt;
-                        command.Parameters["@title"].Value = document.Title;
-                        command.Parameters["@meta"].Value = Documents.DocumentXmlWriter.WriteToXml(document.Meta);
-                        command.Parameters["@content"].Value = Documents.DocumentXmlWriter.WriteToXml(document.Content);
-                        command.ExecuteNonQuery();
-                    }
-                }
-                finally
-                {
-                    connection.Close();
-                }
-            }
+            Update(new[] { document });
         }
 
         /// <summary>
