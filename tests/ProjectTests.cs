@@ -276,10 +276,14 @@ namespace DalreVia.Tests
 			Assert.Equal(0.5f, evaluation.Results[one, two]);
 			var cached = Assert.Single(project.Tables.FilteredDocumentCacheTable.LoadAll(evaluation, null));
 			Assert.Equal(one.DocumentIdInt, cached.DocumentIdInt);
+			// A batch that fails on its second document stores nothing of it.
+			var unwritable = new SimpleDocument(Guid.NewGuid(), "bad", new DocumentMeta(new Dictionary<string, string> { { "Title", "\u0001" } }, new Dictionary<string, string[]>()), new DocumentContent());
+			Assert.ThrowsAny<XmlException>(() => project.Tables.FilteredDocumentCacheTable.Update(evaluation, new IReadOnlyDocument[] { two, unwritable }));
+			Assert.Single(project.Tables.FilteredDocumentCacheTable.LoadAll(evaluation, null));
 		}
 
 		[Fact]
-		public async Task DocumentXml_WithAnUnknownElement_IsReadPastIt()
+		public async Task DocumentXml_WithAnUnknownElementOrAnEmptyList_IsReadWhole()
 		{
 			var id = Guid.NewGuid();
 			var content = new DocumentContent();
@@ -291,7 +295,8 @@ namespace DalreVia.Tests
 				writer.WriteAttributeString("title", "t");
 				writer.WriteAttributeString("guid", id.ToString());
 				writer.WriteElementString("unknown", "x");
-				DocumentXmlWriter.WriteToXml(writer, (IReadOnlyDocumentMeta)new DocumentMeta());
+				DocumentXmlWriter.WriteToXml(writer, (IReadOnlyDocumentMeta)new DocumentMeta(new Dictionary<string, string>(),
+					new Dictionary<string, string[]> { { "Assignee", new string[0] }, { "Inventors", new[] { "Smith" } } }));
 				DocumentXmlWriter.WriteToXml(writer, (IReadOnlyDocumentContent)content);
 				writer.WriteEndElement();
 			}
@@ -304,6 +309,11 @@ namespace DalreVia.Tests
 			var document = await read;
 			Assert.Equal(id, document.DocumentId);
 			Assert.Equal("text", document.Content.ToString().Trim());
+			Assert.Equal(new[] { "Smith" }, document.Meta.ListValues["Inventors"]);
+			// The hash follows a change of the document after it was first read.
+			var hash = document.Hash;
+			document.Meta.Add("Title", "t");
+			Assert.NotEqual(hash, document.Hash);
 		}
 
 		void Sql(params string[] statements)

@@ -49,6 +49,10 @@ namespace DalreVia.Documents
                             // A repeated list name starts a new empty list that replaces the
                             // earlier one.
                             listValues[currentListItem] = new List<string>();
+                            // An empty list written as <list/> has no end element to close it.
+                            if (reader.IsEmptyElement) {
+                                currentListItem = null;
+                            }
                             dataFound = reader.Read();
                         }
                         else if (reader.Name.Equals("item")) {

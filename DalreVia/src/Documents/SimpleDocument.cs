@@ -145,10 +145,8 @@ namespace DalreVia.Documents
         {
             get
             {
-                // Computed on first access and cached. Later changes to meta or content do not
-                // update it.
-                if (this.hash == null)
-                    this.hash = StringUtils.Md5Hash(this.ToString());
+                // Computed on every access, since meta and content can change after a first read.
+                this.hash = StringUtils.Md5Hash(this.ToString());
                 return this.hash;
             }
         }

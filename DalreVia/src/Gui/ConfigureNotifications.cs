@@ -220,8 +220,8 @@ namespace DalreVia.Gui
         Settings.Default.NotifyUser = checkBoxSendMail.Checked;
         Settings.Default.Save();
 
-        // Check e-mail address format
-        if (!CheckEmailAddressIsValid())
+        // Check e-mail address format, needed only while notifications are on
+        if (checkBoxSendMail.Checked && !CheckEmailAddressIsValid())
         {
           e.Cancel = true;
         }
@@ -250,6 +250,12 @@ namespace DalreVia.Gui
         {
           Settings.Default.NotificationLevel = (int)NotificationLevel.ExceptionsThrown;
         }
+        Settings.Default.Save();
+      }
+      else
+      {
+        // Cancel drops an address that was typed but not confirmed by OK
+        Settings.Default.Reload();
       }
     }
 
@@ -270,7 +276,6 @@ namespace DalreVia.Gui
       if (emailAddressRegex.IsMatch(textBoxMailAddress.Text.Trim()) && tldHashSet.Contains(mailAddressExtension))
       {
         Settings.Default.MailTo = textBoxMailAddress.Text.Trim().Xr(21);
-        Settings.Default.Save();
         buttonGetVerifyCode.Enabled = true;
         ResumeLayout();
         return true;

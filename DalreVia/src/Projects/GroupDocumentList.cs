@@ -70,8 +70,12 @@ namespace DalreVia.Projects
 					throw new Exception(Resources.GroupDocumentList_Internal_error__referenceList_behaves_incorrectly__);
 			}
 
-			// add found document to group list (not storage)
-			base.ListAdd(foundDocument);
+			// add found document to group list (not storage); the lock keeps it apart from the
+			// timer's sort
+			lock (List)
+			{
+				base.ListAdd(foundDocument);
+			}
 		}
 
 		/// <summary>
@@ -83,7 +87,10 @@ namespace DalreVia.Projects
 		protected override bool ListRemove(IReadOnlyDocument entry)
 		{
 			// remove document from group
-			if (!base.ListRemove(entry)) return false;
+			lock (List)
+			{
+				if (!base.ListRemove(entry)) return false;
+			}
 			// remove document from master project list
 			mReferenceList.ClientRemove(this, entry);
 			// Only a document actually in this group triggers the master list check.
@@ -163,8 +170,12 @@ namespace DalreVia.Projects
 			// Stopped first so the sort runs once per quiet period rather than repeating every 500
 			// ms.
 			UpdateTimer.Stop();
-			List.Sort((documentA, documentB) 
-				=> string.Compare(documentA.Title, documentB.Title, StringComparison.Ordinal));
+			// The timer fires on a pool thread, so the sort takes the lock that adds and removes take.
+			lock (List)
+			{
+				List.Sort((documentA, documentB) 
+					=> string.Compare(documentA.Title, documentB.Title, StringComparison.Ordinal));
+			}
 			Refresh();
 		}
 	}

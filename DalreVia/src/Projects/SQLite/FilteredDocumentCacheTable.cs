@@ -173,12 +173,14 @@ namespace DalreVia.Projects.SQLite
                     SQLiteTransaction transaction = cloned.BeginTransaction(IsolationLevel.ReadCommitted);
                     try
                     {
+                        // The bulk Update writes the whole batch in one transaction on one clone,
+                        // so a failing write leaves none of the batch behind.
+                        var cache = new Dictionary<Guid, IReadOnlyDocument>();
                         foreach (IReadOnlyDocument doc in documents)
                         {
-                            // Each Update call opens its own cloned connection, so these writes
-                            // run outside the transaction begun on this clone.
-                            Update(evaluation, doc);
+                            cache[doc.DocumentId] = doc;
                         }
+                        Update(cache, evaluation);
 
                         transaction.Commit();
                     }
