@@ -161,14 +161,15 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("3\t8", "the word valve")]
-        [InlineData("-1\t4", "a an the word ")]
-        [InlineData("2\t0", "")]
-        public void WordLengthFilterRemovesWordsOutsideItsBounds(string parameters, string expected)
+        [InlineData("3\t8", "the word valve", "Removes words with less than 3 characters or more than 8 characters")]
+        [InlineData("-1\t4", "a an the word ", "Removes words with more than 4 characters")]
+        [InlineData("2\t0", "", "Removes words with less than 2 characters or more than 0 characters")]
+        public void WordLengthFilterRemovesWordsOutsideItsBounds(string parameters, string expected, string summary)
         {
             Add(UsptoId, "US 1111", "Description", "a an the elephantine bookkeeping word valve");
 
             Assert.Equal(expected, Filter((WordLength, parameters)).Single().Content.Chapters.Single().Content);
+            Assert.Equal(summary, new WordLengthFilter { Parameters = parameters }.FormattedParameters.Single());
         }
 
         [Theory]
@@ -229,6 +230,13 @@ namespace Tests
             Add(UsptoId, "US 1111", "Abstract", "A valve.");
             Add(OtherId, "US 1111", "Abstract", "A valve.");
 
+            // Looking at the settings and cancelling keeps the file of the last run.
+            using (var form = new DocumentWriterFilterConfigurationForm { Config = configuration })
+            {
+                form.Shown += (s, e) => form.BeginInvoke(new Action(((System.Windows.Forms.Button)form.CancelButton).PerformClick));
+                form.ShowDialog();
+            }
+            Assert.True(File.Exists(file));
             Filter((Writer, Xml(configuration)));
 
             Assert.Equal(perDocument + perDocument, File.ReadAllText(file).Replace("\r\n", "\n").TrimStart('\uFEFF'));

@@ -234,7 +234,7 @@ namespace Tests
         [Theory]
         [InlineData("Token", "out/T.csv|out/T.xlsx|out/T_#Ngrams.csv")]
         [InlineData("Token_", "out/TDM_TDM run_T.csv|out/TDM_TDM run_T.xlsx|out/TDM_TDM run_T_#Ngrams.csv")]
-        [InlineData(null, "TDM run.csv|TDM run.xlsx|TDM run_#Ngrams.csv")]
+        [InlineData(null, "out/TDM run.csv|out/TDM run.xlsx|out/TDM run_#Ngrams.csv")]
         public void BatchRun_NamesFilesFromTheCommandLineKeys(string tokenKey, string expectedFiles)
         {
             Directory.CreateDirectory(Path.Combine(folder, "out"));

@@ -99,8 +99,7 @@ namespace BasicFilters
                     }
                     else
                     {
-                        // Only a maximum is set here, yet the "less than" text is reused for it.
-                        return new string[] { String.Format(Properties.Resources.WordLengthFilter_Removes_words_with_less_than__X__characters_, MaxWordLength) };
+                        return new string[] { String.Format(Properties.Resources.WordLengthFilter_Removes_words_with_more_than__X__characters_, MaxWordLength) };
                     }
                 }
                 else

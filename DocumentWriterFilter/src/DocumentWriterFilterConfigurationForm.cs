@@ -459,7 +459,9 @@ namespace DocumentWriterFilter
                 e.Cancel = true;
             }
 
-            if (File.Exists(Config.SingleFileName))
+            // Only an accepted OK starts the single output file afresh; Cancel keeps the file of
+            // the last run.
+            if (DialogResult == DialogResult.OK && !e.Cancel && File.Exists(Config.SingleFileName))
             {
                 try
                 {

@@ -87,7 +87,7 @@ namespace TermDocumentMatrixEvaluator
                 }
                 else
                 {
-                    csvpath = Path.Combine ( termDocumentMatrixEvaluatorConfiguration.DocumentLocation, ( validatedProjectTitle + ".csv" ) );
+                    csvpath = Path.Combine ( csvpath, ( validatedProjectTitle + ".csv" ) );
                 }
 
             }
@@ -644,9 +644,8 @@ namespace TermDocumentMatrixEvaluator
                 }
                 else
                 {
-                    // Without a token the folder chosen above is not used. The file goes to
-                    // DocumentLocation even when a folder switch was given.
-                    xlsxpath = Path.Combine ( termDocumentMatrixEvaluatorConfiguration.DocumentLocation, ( validatedProjectTitle + ".xlsx" ) );
+                    // Without a token the file takes the project title in the folder chosen above.
+                    xlsxpath = Path.Combine ( xlsxpath, ( validatedProjectTitle + ".xlsx" ) );
                 }
 
             }

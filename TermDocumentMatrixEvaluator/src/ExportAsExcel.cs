@@ -118,9 +118,8 @@ namespace TermDocumentMatrixEvaluator
                 }
                 else
                 {
-                    // In batch mode without a token option the folder option is ignored and
-                    // DocumentLocation is used.
-                    folder = Path.Combine(termDocumentMatrixEvaluatorConfiguration.DocumentLocation, validatedProjectTitle + ".xlsx");
+                    // In batch mode without a token option the file takes the project title.
+                    folder = Path.Combine(folder, validatedProjectTitle + ".xlsx");
                 }
             }
             else

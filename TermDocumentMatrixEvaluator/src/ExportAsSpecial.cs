@@ -53,7 +53,7 @@ namespace TermDocumentMatrixEvaluator
                             path = Path.Combine(path, string.Concat(parsedArgs[Resources.Global_Token], "_#Ngrams.csv"));
                     }
                     else
-                        path = Path.Combine(termDocumentMatrixEvaluatorConfiguration.DocumentLocation, string.Concat(validatedProjectTitle, "_#Ngrams.csv"));
+                        path = Path.Combine(path, string.Concat(validatedProjectTitle, "_#Ngrams.csv"));
                 }
             }
             else

@@ -1002,6 +1002,15 @@ namespace BasicFilters.Properties {
         }
         
         /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die Removes words with more than [X] characters ähnelt.
+        /// </summary>
+        internal static string WordLengthFilter_Removes_words_with_more_than__X__characters_ {
+            get {
+                return ResourceManager.GetString("WordLengthFilter_Removes_words_with_more_than__X__characters_", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Sucht eine lokalisierte Zeichenfolge, die Word Length Filter ähnelt.
         /// </summary>
         internal static string WordLengthFilter_Word_Length_Filter {
