@@ -14,7 +14,6 @@ namespace DalreVia.Documents
         private readonly DocumentMeta meta;
         private Guid documentId;
         private int documentIdInt;
-        private string hash;
         private string title;
 
         /// <summary>
@@ -146,8 +145,7 @@ namespace DalreVia.Documents
             get
             {
                 // Computed on every access, since meta and content can change after a first read.
-                this.hash = StringUtils.Md5Hash(this.ToString());
-                return this.hash;
+                return StringUtils.Md5Hash(this.ToString());
             }
         }
 

@@ -218,7 +218,6 @@ namespace DalreVia.Gui
       {
         // Save settings
         Settings.Default.NotifyUser = checkBoxSendMail.Checked;
-        Settings.Default.Save();
 
         // Check e-mail address format, needed only while notifications are on
         if (checkBoxSendMail.Checked && !CheckEmailAddressIsValid())
